@@ -23,7 +23,7 @@ namespace LanraVex.Modules.LanraVexGallery
             string strMediatypes = "</li>";
             if (GMC.ImageCount > 0)
             {
-                strMediatypes = strMediatypes + "</li>" + strRet + " - " + GMC.ImageCount + "</li>";
+                strMediatypes = strMediatypes + "<li>" + strRet + " - " + GMC.ImageCount + "</li>";
             }
             if (GMC.VideoCount > 0)
             {

@@ -109,7 +109,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 isHTML5 = true;
             }
 
-            if (!File.Exists(Server.MapPath(String.Format(@"~\Data\lightbox_main_{1}_{0}.xml", base.ControlPath.Replace("LightboxControl.ascx", ""), ModuleId))))
+            if (!File.Exists(Server.MapPath(String.Format(@"~/Data/lightbox_main_{1}_{0}.xml", base.ControlPath.Replace("LightboxControl.ascx", ""), ModuleId))))
             {
                 upTableGallery.Visible = false;
                 ltOpenImage.Text = DotNetNuke.Services.Localization.Localization.GetString("ConfigureGallery", sLocalResourceFile);
@@ -117,7 +117,7 @@ namespace LanraVex.Modules.LanraVexGallery
             }
             else
             {
-                xmlDocument.Load(Server.MapPath(String.Format(@"~\Data\lightbox_main_{1}_{0}.xml", base.ControlPath.Replace("LightboxControl.ascx", ""), ModuleId)));
+                xmlDocument.Load(Server.MapPath(String.Format(@"~/Data/lightbox_main_{1}_{0}.xml", base.ControlPath.Replace("LightboxControl.ascx", ""), ModuleId)));
                 var root = xmlDocument.DocumentElement;
                 lightboxGallerySettings.GalleryID = root.SelectSingleNode("GalleryID").ChildNodes[0].Value.ToString();
 

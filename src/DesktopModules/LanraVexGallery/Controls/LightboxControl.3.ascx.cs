@@ -36,12 +36,13 @@ namespace LanraVex.Modules.LanraVexGallery
         {
             pnlNestedGalleries.Visible = false;
             pnlTGDisplay.Visible = true;
-            if (hfNestedOpen.Value != "1")
+            if (hfNestedOpen.Value != "0")
             {
                 ViewState["NestedGalleryIDToOpen"] = hfNestedOpen.Value;
 
                 lightboxGallerySettings.GalleryID = hfNestedOpen.Value;
             }
+            else ViewState["NestedGalleryIDToOpen"] = lightboxGallerySettings.GalleryID;
             hfNestedOpen.Value = ViewState["NestedGalleryIDToOpen"] as string;
             ViewState["PrevGalleryIDToOpen"] = ViewState["NestedGalleryIDToOpen"] as string;
 
@@ -61,9 +62,7 @@ namespace LanraVex.Modules.LanraVexGallery
                     dsImages.Tables[0].Columns.Add("ThumbNailsPath");
                     dsImages.Tables[0].Columns.Add("MediaAlt");
                     dsImages.Tables[0].Columns.Add("TitleClass");
-                    dsImages.Tables[0].Columns.Add("MediaTitle");
                     dsImages.Tables[0].Columns.Add("ShowMediaTitle", Type.GetType("System.Boolean"));
-                    dsImages.Tables[0].Columns.Add("MediaDescription");
                     dsImages.Tables[0].Columns.Add("ShowMediaDescription", Type.GetType("System.Boolean"));
 
                     dsImages.Tables[0].Columns.Add("DisplayDownloadIcon");
@@ -173,7 +172,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
                     item["DisplayDownloadIcon"] = GetImageDownURL(item["MediaPreviewThumb"], item["MediaContent"]);
                     item["DownLoadVisible"] = GetDownloadVisible(item["MediaPreviewThumb"]);
-                    if (lightboxGallerySettings.SocialSharingButtons == "1")
+                    if (lightboxGallerySettings.SocialSharingButtons == "Yes")
                     {
                         item["ImageFacbook"] = GetFacbookIframeLikeButton(item["MediaId"]);
                         item["ImageGooglePlus"] = GetGooglePlusButton(item["MediaId"]);
@@ -404,14 +403,14 @@ namespace LanraVex.Modules.LanraVexGallery
                 }
 
                 objPageSource.CurrentPageIndex = 0;
-                if (ViewState["CurrentPageIndex"] == null)
+                if (ViewState["NextInt"] == null)
                 {
-                    ViewState["CurrentPageIndex"] = "1";
+                    ViewState["NextInt"] = "0";
                     objPageSource.CurrentPageIndex = 0;
                 }
                 else
                 {
-                    objPageSource.CurrentPageIndex = Convert.ToInt32(ViewState["CurrentPageIndex"] as string);
+                    objPageSource.CurrentPageIndex = Convert.ToInt32(ViewState["NextInt"] as string);
                 }
                 gvTGPagination.DataBind();
             }
@@ -451,7 +450,7 @@ namespace LanraVex.Modules.LanraVexGallery
             }
             #endregion
             #region [ Nested Gallery Breadcrumb ]
-            if (lightboxGallerySettings.DisplayNestedGalleries == "1")
+            if (lightboxGallerySettings.DisplayNestedGalleries == "true")
             {
                 int roleIDD = DataAcess.SelectCategoryId(PortalId, int.Parse(ViewState["PrevGalleryIDToOpen"] as string));
 
@@ -463,8 +462,8 @@ namespace LanraVex.Modules.LanraVexGallery
 
 
                 string[] nestedParamsss = new string[2];
-                nestedParamsss[0] = "key=" + ViewState["NestedGalleryIDToOpen"];
-                nestedParamsss[1] = "mid=" + this.ModuleId.ToString();
+                nestedParamsss[0] = "ngGalleryId=" + ViewState["NestedGalleryIDToOpen"];
+                nestedParamsss[1] = "ngModuleId=" + this.ModuleId.ToString();
 
 
                 string[] tmpNestedParamsss = nestedParamsss;

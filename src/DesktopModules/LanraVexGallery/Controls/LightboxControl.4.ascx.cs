@@ -31,7 +31,7 @@ namespace LanraVex.Modules.LanraVexGallery
         private void BindNestedGalleries()
         {
             dsGalleriesToShow.Clear();
-            dsGalleriesToShow = DataAcess.SelectCategoryGalleriesWithPermissions(PortalId, Convert.ToInt32(this.ViewState["NGCatIDNo"]), lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId);
+            dsGalleriesToShow = DataAcess.SelectCategoryGalleriesWithPermissions(PortalId, Convert.ToInt32(this.ViewState["NestedCategory"]), lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId);
 
             dlNestedCategory.RepeatColumns = NGColumns;
 
@@ -50,7 +50,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 gvNestedPaging.DataBind();
             }
             //Get Category ID
-            int CatIndexNo = DataAcess.SelectCategoryId(PortalId, int.Parse(this.ViewState["NGCategoryID"] as string));
+            int CatIndexNo = Convert.ToInt32(this.ViewState["NestedCategory"]);
             //Get Localized Category Title and  Description
             DataSet dsNTitleDesc = DataAcess.SelectLocalizedCategoryTitleDescription(PortalId, CatIndexNo, localecode);
             this.lbBCTOPGallery.Text = dsNTitleDesc.Tables[0].Rows[0].ItemArray[1].ToString();
@@ -187,7 +187,7 @@ namespace LanraVex.Modules.LanraVexGallery
             objPageSource.CurrentPageIndex = 0;
             gvTGPagination.PageIndex = 0;
 
-            if (lightboxGallerySettings.NGShowAllGalleries == "True")
+            if (lightboxGallerySettings.NGShowAllGalleries == "true")
             {
                 BindNestedGalleries();
             }
@@ -265,7 +265,7 @@ namespace LanraVex.Modules.LanraVexGallery
                         CanUpload = true;
                         hlUploadQuerstr.HRef = Common.General.GetNoSkinUrl(TabId, ModuleId, "queryUpload",
                             new List<string>() {"ModuleID=" + ModuleId.ToString(),
-                "tabid=" + ModuleId.ToString(), "catID=" + ViewState["NGCatIDNoText"]
+                "tabid=" + TabId.ToString(), "catID=" + ViewState["NGCatIDNoText"]
         });
                     }
                     else
@@ -348,7 +348,7 @@ namespace LanraVex.Modules.LanraVexGallery
             objPageSource.CurrentPageIndex = 0;
             gvTGPagination.PageIndex = 0;
 
-            if (lightboxGallerySettings.NGShowAllGalleries == "True")
+            if (lightboxGallerySettings.NGShowAllGalleries == "true")
             {
                 BindNestedGalleries();
             }
@@ -421,7 +421,7 @@ namespace LanraVex.Modules.LanraVexGallery
         protected void UpdatePanel_Unload(object sender, EventArgs e)
         {
             MethodInfo methodInfo = typeof(ScriptManager).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance)
-                .Where(m => m.Name.Equals("System.Web.UI.IScriptManagerInternal.RegisterUpdatePanel")).First();
+                .Where(m => m.Name.EndsWith("RegisterUpdatePanel")).First();
             methodInfo.Invoke(ScriptManager.GetCurrent(this.Page), new object[] { sender as UpdatePanel });
         }
     }

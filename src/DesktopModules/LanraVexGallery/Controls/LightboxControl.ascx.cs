@@ -77,15 +77,15 @@ namespace LanraVex.Modules.LanraVexGallery
         protected global::System.Web.UI.UpdatePanel upTableGallery;
         protected global::System.Web.UI.WebControls.ObjectDataSource odsIntegrate;
         protected DataSet dsImages;
-        protected DataSet dsGalleriesToShow;
+        protected DataSet dsGalleriesToShow = new DataSet();
 
         /// <summary>
         /// Light Box Gallery Settings.
         /// </summary>
-        public SSSettings lightboxGallerySettings;
-        protected XmlDocument xmlDocument;
-        protected PagedDataSource objPageSource;
-        protected PagedDataSource objNestedPageSource;
+        public SSSettings lightboxGallerySettings = new SSSettings();
+        protected XmlDocument xmlDocument = new XmlDocument();
+        protected PagedDataSource objPageSource = new PagedDataSource();
+        protected PagedDataSource objNestedPageSource = new PagedDataSource();
         protected string CSSFile;
         private bool generateWebp;
         public string urlScheme;
@@ -131,7 +131,9 @@ namespace LanraVex.Modules.LanraVexGallery
         public string PortfolioArrowFile;
         public string ProtfolioDDMFile;
         public string ShowDownloadLinkLightbox;
-        public string jQuery;
+        public string jQuery = edsJquery.jQVersion;
+        public string PlayerWidthH5 = "480";
+        public string PlayerHeightH5 = "360";
         public int SomeCounter;
         public int NGCategoryItems;
         public int NGColumns;
@@ -142,8 +144,8 @@ namespace LanraVex.Modules.LanraVexGallery
         /// <summary>
         /// Only variable storing data. This data is Lightbox required data. E.g. Title, Description...
         /// </summary>
-        public StringBuilder edsLightboxData;
-        public StringBuilder edsLightboxItemJavaScript;
+        public StringBuilder edsLightboxData = new StringBuilder();
+        public StringBuilder edsLightboxItemJavaScript = new StringBuilder();
         SocialMediaBoxController socialMediaBox;
         SmbLiteSettings smbLiteSettings;
         bool isPortalLoaded;
@@ -186,7 +188,7 @@ namespace LanraVex.Modules.LanraVexGallery
             int portalId, int tabId, ref bool loadFlwPlayer5, ref bool loadAudioJS)
         {
             SocialMediaBox.Light.Item smi = new SocialMediaBox.Light.Item();
-            smi.id = drMediaRow["PictureID"].ToString();
+            smi.id = drMediaRow["MediaId"].ToString();
 
             if (smbLightSettings.ShowTitle && !string.IsNullOrEmpty(drMediaRow["MediaTitle"].ToString()))
                 smi.title = drMediaRow["MediaTitle"].ToString();
@@ -201,20 +203,20 @@ namespace LanraVex.Modules.LanraVexGallery
             {
                 case "Image":
                     smi.type = "image";
-                    smi.src = drMediaRow["FilePath"].ToString();
+                    smi.src = drMediaRow["MediaContent"].ToString();
                     break;
                 case "Music":
                     {
                         loadAudioJS = true;
                         smi.type = "audio";
-                        smi.src = drMediaRow["FilePath"].ToString();
+                        smi.src = drMediaRow["MediaContent"].ToString();
                     }
                     break;
                 case "Video":
                     loadFlwPlayer5 = true;
                     smi.type = "video";
                     smi.source = "application/x-mpegURL";
-                    smi.src = drMediaRow["FilePath"].ToString();
+                    smi.src = drMediaRow["MediaContent"].ToString();
                     if (smi.src.Contains(".mp4"))
                         smi.src = smi.src.Substring(0, smi.src.IndexOf(".mp4"));
                     if (!smi.setFlowplayerDimensions(drMediaRow["MediaDimentions"].ToString()))

@@ -156,12 +156,12 @@ namespace LanraVex.Modules.LanraVexGallery
                 concatenatedGalleries = concatenatedGalleries + GGalleryID + ",";
             }
 
-            concatenatedGalleries = concatenatedGalleries.Substring(0, concatenatedGalleries.Length - 2);
+            concatenatedGalleries = concatenatedGalleries.Substring(0, concatenatedGalleries.Length - 1);
 
             dsGalleriesToShow = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, concatenatedGalleries, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, localecode);
-            dsGalleriesToShow.Tables[0].DefaultView.Sort = lightboxGallerySettings.NestedSorting + "," + lightboxGallerySettings.NestedSortingAscType;
+            dsGalleriesToShow.Tables[0].DefaultView.Sort = lightboxGallerySettings.NestedSorting + " " + lightboxGallerySettings.NestedSortingAscType;
 
-            int ParentCategory = DataAcess.SelectCategoryId(PortalId, Int32.Parse(ViewState["TopGroup"] as String));
+            int ParentCategory = DataAcess.SelectCategoryId(PortalId, Int32.Parse(ViewState["GalleryID"] as String));
             DataSet NestedTop = DataAcess.SelectLocalizedCategoryTitleDescription(PortalId, ParentCategory, localecode);
             lbBCTOPGallery.Text = NestedTop.Tables[0].Rows[0].ItemArray[1].ToString();
 
@@ -169,7 +169,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
             objNestedPageSource.DataSource = dsGalleriesToShow.Tables[0].DefaultView;
             objNestedPageSource.PageSize = NGCategoryItems;
-            objNestedPageSource.CurrentPageIndex = 0;
+            objNestedPageSource.CurrentPageIndex = gvNestedPaging.PageIndex;
             objNestedPageSource.AllowPaging = true;
             dlNestedCategory.DataSource = objNestedPageSource;
             dlNestedCategory.DataBind();

@@ -1,0 +1,117 @@
+// Stand-in for DotNetNuke (DNN): localization, friendly URLs, security and AJAX services the LanraVexGallery control calls.
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Globalization;
+using System.Linq;
+using System.Web;
+using System.Xml;
+using DotNetNuke.Entities.Portals;
+using DotNetNuke.Entities.Users;
+
+namespace DotNetNuke.Services.Localization
+{
+    public class Locale
+    {
+        public string Code { get; set; }
+    }
+
+    public class LocaleController
+    {
+        /// <summary>The portal's locales, listed in web.config's "Locales" setting.</summary>
+        public Dictionary<string, Locale> GetLocales(int portalID)
+        {
+            return ConfigurationManager.AppSettings["Locales"].Split(',').ToDictionary(c => c, c => new Locale { Code = c });
+        }
+    }
+
+    public class Localization
+    {
+        /// <summary>The "language" of the query string when the portal has it, else the portal's default.</summary>
+        public static CultureInfo GetPageLocale(PortalSettings portalSettings)
+        {
+            string language = HttpContext.Current.Request.QueryString["language"];
+            if (language == null || !new LocaleController().GetLocales(0).ContainsKey(language))
+                language = portalSettings.DefaultLanguage;
+            return new CultureInfo(language);
+        }
+
+        /// <summary>Reads the key from a .resx file; a root that names a folder reads its App_LocalResources/SharedResources.resx.</summary>
+        public static string GetString(string key, string resourceFileRoot)
+        {
+            string file = resourceFileRoot.EndsWith("/") ? resourceFileRoot + "App_LocalResources/SharedResources.resx" : resourceFileRoot;
+            var resx = new XmlDocument();
+            resx.Load(HttpContext.Current.Server.MapPath(file));
+            XmlNode value = resx.SelectSingleNode("/root/data[@name='" + key + "']/value");
+            return value == null ? null : value.InnerText;
+        }
+    }
+}
+
+namespace DotNetNuke.Services.Url.FriendlyUrl
+{
+    public class FriendlyUrlProvider
+    {
+        public static FriendlyUrlProvider Instance() { return new FriendlyUrlProvider(); }
+
+        /// <summary>Turns "tabid/6/key=value/..." into the page's URL with those parameters.</summary>
+        public string FriendlyUrl(Entities.Tabs.TabInfo tab, string path)
+        {
+            string[] parts = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            return Common.Globals.NavigateURL(tab.TabID, "", parts.Skip(2).ToArray());
+        }
+    }
+}
+
+namespace DotNetNuke.Security
+{
+    public class PortalSecurity
+    {
+        /// <summary>True when the current user is in one of the roles, given joined by "," or ";".</summary>
+        public static bool IsInRoles(string roles)
+        {
+            return roles.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Any(IsInRole);
+        }
+
+        public static bool IsInRole(string role)
+        {
+            return ((UserInfo)HttpContext.Current.Items["UserInfo"]).IsInRole(role);
+        }
+    }
+}
+
+namespace DotNetNuke.Common
+{
+    public class Globals
+    {
+        public static string NavigateURL(string controlKey, params string[] additionalParameters)
+        {
+            return NavigateURL(int.Parse(HttpContext.Current.Request.QueryString["tabid"]), controlKey, additionalParameters);
+        }
+
+        public static string NavigateURL(int tabID, string controlKey, params string[] additionalParameters)
+        {
+            string url = HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/Default.aspx?tabid=" + tabID;
+            if (!string.IsNullOrEmpty(controlKey)) url += "&ctl=" + controlKey;
+            foreach (string parameter in additionalParameters.Where(p => !string.IsNullOrEmpty(p)))
+                url += "&" + parameter;
+            return url;
+        }
+
+        public static string AddHTTP(string strURL)
+        {
+            return strURL.Contains("://") ? strURL : HttpContext.Current.Request.Url.Scheme + "://" + strURL;
+        }
+    }
+}
+
+namespace DotNetNuke.Framework
+{
+    public class AJAX
+    {
+        public static bool IsInstalled() { return true; }
+
+        /// <summary>The host page already holds the ScriptManager.</summary>
+        public static void RegisterScriptManager() { }
+    }
+}
