@@ -416,6 +416,7 @@ namespace LanraVex.Modules.LanraVexGallery
         protected void gvTGPagination_PageIndexChanging(object sender, GridViewPageEventArgs e)
         {
             this.gvTGPagination.PageIndex = e.NewPageIndex;
+            if (Type.GetType("Mono.Runtime") != null) GridView1_PageIndexChanged(sender, e); // Mono raises no PageIndexChanged for a grid bound without DataSourceID
         }
 
         protected void UpdatePanel_Unload(object sender, EventArgs e)
