@@ -50,8 +50,8 @@ CONF
 nohup fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:$((port + 1)) > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 nginx -c "$run/nginx.conf"
-for i in $(seq 1 60); do
-    curl -s -o /dev/null "http://127.0.0.1:$port/Default.aspx?tabid=9" && break
+for i in $(seq 1 120); do
+    curl -sf -o /dev/null "http://127.0.0.1:$port/Default.aspx?tabid=9" && break
     sleep 1
 done
 echo "Example page: http://127.0.0.1:$port/Default.aspx?tabid=1"

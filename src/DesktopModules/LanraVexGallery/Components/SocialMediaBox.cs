@@ -56,6 +56,7 @@ namespace LanraVex.Modules.LanraVexGallery
         public bool ShowGooglePlus;
         public bool ShowLinkedin;
         public bool ShowPinterst;
+        [JsonIgnore]
         public string DownloadRoles = "";
     }
 

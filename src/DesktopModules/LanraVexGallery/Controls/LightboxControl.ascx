@@ -36,7 +36,7 @@
                     </div>
                 </ItemTemplate>
             </asp:DataList>
-            <asp:GridView ID="gvNestedPaging" runat="server" AllowPaging="true" AutoGenerateColumns="false" ShowHeader="false" Visible="false"
+            <asp:GridView ID="gvNestedPaging" runat="server" CssClass="ng-pager" AllowPaging="true" AutoGenerateColumns="false" ShowHeader="false" Visible="false"
                 OnPageIndexChanging="gvNestedPaging_PageIndexChanging" OnSelectedIndexChanged="gvNestedPaging_SelectedIndexChanged">
                 <Columns><asp:TemplateField Visible="false" /></Columns>
             </asp:GridView>
@@ -49,7 +49,7 @@
             <asp:DataList ID="dlTableGallery" runat="server" RepeatDirection="Horizontal" OnPreRender="dlTableGallery_PreRender" OnItemCreated="dlTableGallery_ItemCreated">
                 <ItemTemplate>
                     <div class='<%# "ng-gal-open-img-lng-" + ModuleNBR + "-" + Eval("MediaId") + " " + Eval("TitleClass") %>'>
-                        <a href='<%# Eval("MediaLinks") %>' target='<%# Eval("MediaTargetWin") %>' rel='<%# Eval("MediaRel") %>' data-index='<%# Eval("RowNumber") %>' title='<%# Eval("MediaToolTip") %>'><img src='<%# Eval("ThumbNailsPath") %>' alt='<%# Eval("MediaAlt") %>' /></a>
+                        <a data-id='<%# Eval("MediaId") %>' href='<%# Eval("MediaLinks") %>' target='<%# Eval("MediaTargetWin") %>' rel='<%# Eval("MediaRel") %>' data-index='<%# Eval("RowNumber") %>' title='<%# Eval("MediaToolTip") %>'><img src='<%# Eval("ThumbNailsPath") %>' alt='<%# Eval("MediaAlt") %>' /></a>
                         <asp:Label ID="lblMediaTitle" runat="server" CssClass="ng-media-title" Visible='<%# (bool)Eval("ShowMediaTitle") %>' Text='<%# Eval("MediaTitle") %>' />
                         <asp:Label ID="lblMediaDescription" runat="server" CssClass="ng-media-description" Visible='<%# (bool)Eval("ShowMediaDescription") %>' Text='<%# Eval("MediaDescription") %>' />
                         <asp:HyperLink ID="hlDownload" runat="server" CssClass="ng-download" Visible='<%# (bool)Eval("DownLoadVisible") %>' NavigateUrl='<%# Eval("MediaDownloadLink") %>' Text='<%# strDownloadImage %>' />
