@@ -75,6 +75,7 @@ namespace LanraVexGallery.Tests
             Assert.Equal(new[] { "Purple" }, page.Texts("ng-media-title"));
             Assert.Contains("jQuery.noConflict(); var $ngnz = jQuery.noConflict(); $ngnz(function(){ $ngnz(\".ng-gal-open-img-lng-div_id_10-5 a\").trigger(\"click\");", page.Html);
             Assert.Contains("class='ng-gal-open-img-lng-div_id_10-5 ", page.Html);
+            Assert.Equal("/Portals/0/LanraVexGallery/purple.jpg", Browser.Run(page.Url, "return jQuery('#lvg-overlay:visible .lvg-image').attr('src');"));
 
             var notANumber = new Visitor().Get("tabid=1&mediaId=abc&lbmoduleId=10");
             Assert.Equal(new[] { "Red", "Green" }, notANumber.Texts("ng-media-title"));

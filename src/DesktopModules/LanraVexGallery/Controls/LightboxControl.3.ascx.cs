@@ -327,8 +327,8 @@ namespace LanraVex.Modules.LanraVexGallery
                     string appPath = Request.ApplicationPath.TrimEnd('/');
                     string escPathPlusEsc = appPath + MediaMethods._SplashServer;
                     string nl = Environment.NewLine;
-                    string finalJS = "$(document).ready(function () {" + nl +
-                        "$(\"#" + dlTableGallery.ClientID + "\").PhotoSwipeFramework3Clite(" + nl +
+                    string finalJS = "jQuery(document).ready(function () {" + nl +
+                        "jQuery(\"#" + dlTableGallery.ClientID + "\").PhotoSwipeFramework3Clite(" + nl +
                         "{" + nl +
                         "standAlonePhotoSwipe : false," + nl +
                         "allowUserResize : false," + nl +

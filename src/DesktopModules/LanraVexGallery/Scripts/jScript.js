@@ -20,23 +20,32 @@ var LanraVexLightbox = {
         pinterest: 'https://pinterest.com/pin/create/link/?url='
     },
 
-    /* Keeps a gallery's items and binds its thumbnails; items: {id, type, src, source, videoId, width, height, title, ...} */
+    /* Keeps a gallery's items {id, type, src, source, videoId, width, height, title, ...} and opens a thumbnail clicked before. */
     register: function (containerId, gallery) {
         LanraVexLightbox.galleries[containerId] = gallery;
-        LanraVexLightbox.bind(containerId);
+        var pending = LanraVexLightbox.pending;
+        if (pending && jQuery('#' + containerId).has(pending).length) {
+            LanraVexLightbox.pending = null;
+            LanraVexLightbox.click(pending);
+        }
     },
 
-    bind: function (containerId) {
-        jQuery('#' + containerId).off('click.lanravex').on('click.lanravex', 'a[data-id]', function (e) {
-            var gallery = LanraVexLightbox.galleries[containerId], id = String(jQuery(this).attr('data-id'));
+    /* Opens the item of a clicked thumbnail; false when its gallery has it. A click before the gallery's start-up script
+       ran (the deep link clicks on document ready) waits for it. */
+    click: function (anchor) {
+        for (var containerId in LanraVexLightbox.galleries) {
+            if (!jQuery('#' + containerId).has(anchor).length) continue;
+            var gallery = LanraVexLightbox.galleries[containerId], id = String(jQuery(anchor).attr('data-id'));
             for (var i = 0; i < gallery.items.length; i++) {
                 if (String(gallery.items[i].id) === id) {
-                    e.preventDefault();
                     LanraVexLightbox.open(gallery, i);
-                    return;
+                    return false;
                 }
             }
-        });
+            return true;
+        }
+        LanraVexLightbox.pending = anchor;
+        return false;
     },
 
     mediaHtml: function (item, autoplay) {
@@ -86,9 +95,11 @@ var LanraVexLightbox = {
     }
 };
 
-/* Registered by the server after every render of the grid, also after a partial postback: binds the thumbnails again. */
+jQuery(document).on('click', 'a[data-id]', function () { return LanraVexLightbox.click(this); });
+
+/* Registered by the server after every render of the grid, also after a partial postback: the overlay of the grid before closes. */
 function TGSlideShow_Load() {
-    for (var containerId in LanraVexLightbox.galleries) LanraVexLightbox.bind(containerId);
+    LanraVexLightbox.close();
 }
 
 /* SMB-Lite (smbType true) and PhotoSwipe: options, the texts LightboxText1..17, and {items: [...]} */
