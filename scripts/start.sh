@@ -1,14 +1,15 @@
 #!/usr/bin/env bash
 # Starts the example page: PostgreSQL with the schema and example data, fastcgi-mono-server4 and nginx on 127.0.0.1.
-# Usage: scripts/start.sh [port]   (default 8080; the FastCGI server takes port + 1)   scripts/start.sh stop
+# Usage: scripts/start.sh [port]   (default 8080; the FastCGI server takes port + 1)   scripts/start.sh stop [port]
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
-run="$root/.run"
 port=${1:-8080}
+[ "$port" = stop ] && port=${2:-8080}
+run="$root/.run/$port"
 stop() {
     for f in "$run"/*.pid; do [ -f "$f" ] && kill "$(cat "$f")" 2>/dev/null || true; rm -f "$f"; done
 }
-if [ "$port" = stop ]; then stop; exit 0; fi
+if [ "${1:-}" = stop ]; then stop; exit 0; fi
 stop
 mkdir -p "$run"
 

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" %>
+<%@ Page Language="C#" AutoEventWireup="true" ContentType="text/html; charset=utf-8" %>
 <%@ Import Namespace="System.Configuration" %>
 <%@ Import Namespace="System.Linq" %>
 <%@ Import Namespace="Npgsql" %>

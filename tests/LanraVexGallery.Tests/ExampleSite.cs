@@ -29,7 +29,7 @@ namespace LanraVexGallery.Tests
 
         public void Dispose()
         {
-            Run("bash", "scripts/start.sh stop");
+            Run("bash", "scripts/start.sh stop " + Port);
         }
 
         private static string FindRoot()
