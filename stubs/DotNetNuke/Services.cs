@@ -11,17 +11,14 @@ using DotNetNuke.Entities.Users;
 
 namespace DotNetNuke.Services.Localization
 {
-    public class Locale
-    {
-        public string Code { get; set; }
-    }
+    public class Locale { }
 
     public class LocaleController
     {
         /// <summary>The portal's locales, listed in web.config's "Locales" setting.</summary>
         public Dictionary<string, Locale> GetLocales(int portalID)
         {
-            return ConfigurationManager.AppSettings["Locales"].Split(',').ToDictionary(c => c, c => new Locale { Code = c });
+            return ConfigurationManager.AppSettings["Locales"].Split(',').ToDictionary(c => c, c => new Locale());
         }
     }
 
