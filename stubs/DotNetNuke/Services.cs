@@ -1,5 +1,6 @@
 // Stand-in for DotNetNuke (DNN): localization, friendly URLs, security and AJAX services the LanraVexGallery control calls.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Globalization;
@@ -37,11 +38,18 @@ namespace DotNetNuke.Services.Localization
         public static string GetString(string key, string resourceFileRoot)
         {
             string file = resourceFileRoot.EndsWith("/") ? resourceFileRoot + "App_LocalResources/SharedResources.resx" : resourceFileRoot;
-            var resx = new XmlDocument();
-            resx.Load(HttpContext.Current.Server.MapPath(file));
-            XmlNode value = resx.SelectSingleNode("/root/data[@name='" + key + "']/value");
-            return value == null ? null : value.InnerText;
+            Dictionary<string, string> strings = ResourceFiles.GetOrAdd(HttpContext.Current.Server.MapPath(file), path =>
+            {
+                var resx = new XmlDocument();
+                resx.Load(path);
+                return resx.SelectNodes("/root/data").Cast<XmlNode>().ToDictionary(d => d.Attributes["name"].Value, d => d.SelectSingleNode("value").InnerText);
+            });
+            string value;
+            return strings.TryGetValue(key, out value) ? value : null;
         }
+
+        /// <summary>Each .resx file is read once.</summary>
+        private static readonly ConcurrentDictionary<string, Dictionary<string, string>> ResourceFiles = new ConcurrentDictionary<string, Dictionary<string, string>>();
     }
 }
 

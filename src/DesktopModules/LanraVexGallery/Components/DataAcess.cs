@@ -215,16 +215,23 @@ namespace LanraVex.Modules.LanraVexGallery
             return new GalleryPortalSettings { DisableSharingButtons = t.Rows.Count > 0 && (bool)t.Rows[0][0] };
         }
 
+        /// <summary>
+        /// The module's row of a settings table; null when it has none.
+        /// </summary>
+        private static DataRow ModuleSettingsRow(string table, int portalId, int moduleId)
+        {
+            DataTable t = Fill("SELECT * FROM " + table + " WHERE portal_id = @portal AND module_id = @module", "@portal", portalId, "@module", moduleId).Tables[0];
+            return t.Rows.Count > 0 ? t.Rows[0] : null;
+        }
+
         public static DataRow GetSmbLiteSettings(int portalId, int moduleId)
         {
-            DataTable t = Fill("SELECT * FROM lvg_smblite_settings WHERE portal_id = @portal AND module_id = @module", "@portal", portalId, "@module", moduleId).Tables[0];
-            return t.Rows.Count > 0 ? t.Rows[0] : null;
+            return ModuleSettingsRow("lvg_smblite_settings", portalId, moduleId);
         }
 
         public static DataRow GetSmbSettings(int portalId, int moduleId)
         {
-            DataTable t = Fill("SELECT * FROM lvg_smb_settings WHERE portal_id = @portal AND module_id = @module", "@portal", portalId, "@module", moduleId).Tables[0];
-            return t.Rows.Count > 0 ? t.Rows[0] : null;
+            return ModuleSettingsRow("lvg_smb_settings", portalId, moduleId);
         }
     }
 }
