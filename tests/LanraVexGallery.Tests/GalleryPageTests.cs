@@ -61,9 +61,11 @@ namespace LanraVexGallery.Tests
         {
             var page = new Visitor().Get("tabid=1");
             Assert.Equal(new[] { "Blue", "Orange" }, page.PostBack("ctl02$btnNext").Texts("ng-media-title"));
+            Assert.Contains("<td><span>2</span></td>", page.Html);
             Assert.Equal(new[] { "Purple" }, page.PostBack("ctl02$btnNext").Texts("ng-media-title"));
             Assert.Contains("class=\"aspNetDisabled ng-next\"", page.Html);
             Assert.Equal(new[] { "Blue", "Orange" }, page.PostBack("ctl02$btnPrev").Texts("ng-media-title"));
+            Assert.Contains("<td><span>2</span></td>", page.Html);
             Assert.Equal(new[] { "Red", "Green" }, page.PostBack("ctl02$gvTGPagination", "Page$1").Texts("ng-media-title"));
             Assert.Equal(new[] { "Purple" }, page.PostBack("ctl02$gvTGPagination", "Page$3").Texts("ng-media-title"));
         }

@@ -47,7 +47,7 @@ namespace LanraVexGallery.Tests
             Assert.Contains("var smbData60 = {", page.Html);
             JArray items = JArray.Parse(Regex.Match(page.Html, @"LanraVexSmb\.init\(smbData60, \{[^}]*\}, (\[.*\])\); \}\);</script>").Groups[1].Value);
             Assert.Equal(6, items.Count);
-            Assert.Equal("5.0000000000000000", (string)items[0]["ratingValue"]);
+            Assert.Equal("5.0", (string)items[0]["ratingValue"]);
             Assert.Contains("\"mediaID\":7,\"userIDUploader\":2,\"mediaPosition\":0,", page.Html);
             Assert.Contains("\"DateUploaded\":\"2026-03-01T10:00:00\"", page.Html);
             Assert.Equal("dQw4w9WgXcQ", (string)items[2]["itemResource"]);
@@ -56,7 +56,7 @@ namespace LanraVexGallery.Tests
 
             string opened = Browser.Run(Visitor.PageUrl("tabid=6"), "jQuery('a[data-id=7]').click(); var o = jQuery('#lvg-overlay');" +
                 "return o.find('.lvg-media').html() + '|' + o.find('.lvg-title').text() + '|' + o.find('.lvg-rating').text();");
-            Assert.Equal("<img class=\"lvg-image\" src=\"/Portals/0/LanraVexGallery/navy.jpg\" alt=\"\">|Harbour|\u2605 5.0000000000000000", opened);
+            Assert.Equal("<img class=\"lvg-image\" src=\"/Portals/0/LanraVexGallery/navy.jpg\" alt=\"\">|Harbour|\u2605 5.0", opened);
         }
 
         [Fact]

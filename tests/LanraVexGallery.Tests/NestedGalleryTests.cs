@@ -71,6 +71,10 @@ namespace LanraVexGallery.Tests
             Assert.Equal(new[] { "Colours", "Videos" }, top.Texts("ng-gallery-title"));
             Assert.Empty(top.Texts("ng-media-title"));
 
+            var deepLinked = new Visitor().Get("tabid=5&ngGalleryId=3&ngModuleId=50").PostBack("ctl02$btnBackButtonTop");
+            Assert.Equal(new[] { "Colours", "Videos" }, deepLinked.Texts("ng-gallery-title"));
+            Assert.Equal(new[] { "Red", "Green", "Blue", "Orange", "Purple" }, deepLinked.PostBack(FirstShowAll).Texts("ng-media-title"));
+
             var linked = new Visitor().Get("tabid=4&mid=40&galid=1&foo=bar").PostBack(FirstShowAll).PostBack("ctl02$btnBackButtonTop");
             Assert.Equal(HttpStatusCode.Found, linked.Response.StatusCode);
             Assert.Equal("/Default.aspx?tabid=4&foo=bar", linked.Response.Headers.Location.OriginalString);

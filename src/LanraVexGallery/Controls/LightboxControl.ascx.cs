@@ -127,6 +127,7 @@ namespace LanraVex.Modules.LanraVexGallery
                     {
                         lightboxGallerySettings.GalleryID = Request.QueryString["ngGalleryId"];
                         hfNestedOpen.Value = lightboxGallerySettings.GalleryID;
+                        ViewState["NGCategoryID"] = lightboxGallerySettings.GalleryID;
                     }
                 }
                 ViewState["GalleryID"] = lightboxGallerySettings.GalleryID;

@@ -106,7 +106,7 @@ namespace LanraVex.Modules.LanraVexGallery
             return Fill(@"SELECT m.media_id AS ""MediaId"", m.media_type AS ""MediaType"", m.content AS ""MediaContent"", m.thumb AS ""MediaThumb"",
                 m.preview_thumb AS ""MediaPreviewThumb"", COALESCE(l.title, m.title) AS ""MediaTitle"", COALESCE(l.description, m.description) AS ""MediaDescription"",
                 m.pool_name AS ""MediaPoolName"", m.uploader_user_id AS ""MediaUploaderUserId"", m.date_uploaded AS ""MediaDateUploaded"",
-                COALESCE((SELECT AVG(r.rating) FROM lvg_ratings r WHERE r.media_id = m.media_id), 0)::numeric AS ""MediaRatingHit"",
+                COALESCE((SELECT ROUND(AVG(r.rating), 1) FROM lvg_ratings r WHERE r.media_id = m.media_id), 0)::numeric AS ""MediaRatingHit"",
                 (SELECT r.rating::numeric FROM lvg_ratings r WHERE r.media_id = m.media_id AND r.user_id = @user) AS ""MediaRatedByUserID"",
                 m.parent_journal_id AS ""MediaParentJournalId"", m.dimensions AS ""MediaDimentions"", m.poster_url AS ""MediaPosterURL""
                 FROM lvg_media m JOIN lvg_galleries g ON g.gallery_id = m.gallery_id

@@ -87,6 +87,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 btnNext.Enabled = !objPageSource.IsLastPage;
                 btnPrev.Enabled = !objPageSource.IsFirstPage;
                 gvTGPagination.PageIndex = objPageSource.CurrentPageIndex;
+                gvTGPagination.DataBind();
             }
             
             catch (Exception ex)
@@ -113,6 +114,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 dlTableGallery.RepeatColumns = int.Parse(this.lightboxGallerySettings.TGColumns);
                 dlTableGallery.DataBind();
                 gvTGPagination.PageIndex = objPageSource.CurrentPageIndex;
+                gvTGPagination.DataBind();
                 btnNext.Enabled = !objPageSource.IsLastPage;
                 btnPrev.Enabled = !objPageSource.IsFirstPage;
             }
