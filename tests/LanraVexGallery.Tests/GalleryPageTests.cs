@@ -78,6 +78,7 @@ namespace LanraVexGallery.Tests
             Assert.Contains("jQuery.noConflict(); var $ngnz = jQuery.noConflict(); $ngnz(function(){ $ngnz(\".ng-gal-open-img-lng-div_id_10-5 a\").trigger(\"click\");", page.Html);
             Assert.Contains("class='ng-gal-open-img-lng-div_id_10-5 ", page.Html);
             Assert.Equal("/Portals/0/LanraVexGallery/purple.jpg", Browser.Run(page.Url, "return jQuery('#lvg-overlay:visible .lvg-image').attr('src');"));
+            Assert.Equal(new[] { "Purple" }, page.PostBack("ctl02$btnPrev").PostBack("ctl02$btnNext").Texts("ng-media-title"));
 
             var notANumber = new Visitor().Get("tabid=1&mediaId=abc&lbmoduleId=10");
             Assert.Equal(new[] { "Red", "Green" }, notANumber.Texts("ng-media-title"));

@@ -73,6 +73,7 @@ namespace LanraVexGallery.Tests
 
             var deepLinked = new Visitor().Get("tabid=5&ngGalleryId=3&ngModuleId=50").PostBack("ctl02$btnBackButtonTop");
             Assert.Equal(new[] { "Colours", "Videos" }, deepLinked.Texts("ng-gallery-title"));
+            Assert.Equal(new[] { "Blog pictures", "Sunsets" }, new Visitor().Get("tabid=5&ngGalleryId=3&ngModuleId=50").PostBack("ctl02$lbBCTOPGallery").PostBack("ctl02$gvNestedPaging", "Page$2").Texts("ng-gallery-title"));
             Assert.Equal(new[] { "Red", "Green", "Blue", "Orange", "Purple" }, deepLinked.PostBack(FirstShowAll).Texts("ng-media-title"));
 
             var linked = new Visitor().Get("tabid=4&mid=40&galid=1&foo=bar").PostBack(FirstShowAll).PostBack("ctl02$btnBackButtonTop");

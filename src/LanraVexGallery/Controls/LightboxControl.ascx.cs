@@ -121,7 +121,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 var root = xmlDocument.DocumentElement;
                 lightboxGallerySettings.GalleryID = root.SelectSingleNode("GalleryID").ChildNodes[0].Value.ToString();
 
-                if (Request.QueryString["ngGalleryId"] != null && Request.QueryString["ngModuleId"] != null)
+                if (!IsPostBack && Request.QueryString["ngGalleryId"] != null && Request.QueryString["ngModuleId"] != null)
                 {
                     if (Request.QueryString["ngModuleId"] == ModuleId.ToString())
                     {
@@ -865,7 +865,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
                     int NoOfItems = gvTGPagination.PageSize;
                     int value = 0;
-                    if (Request.QueryString["mediaId"] != null && Request.QueryString["lbmoduleId"] != null)
+                    if (!IsPostBack && Request.QueryString["mediaId"] != null && Request.QueryString["lbmoduleId"] != null)
                     {
                         if (Request.QueryString["lbmoduleId"] == ModuleId.ToString())
                         {
