@@ -147,7 +147,8 @@ namespace LanraVexGallery.Tests
                         string wrapped = "new Promise(function (done) { (function ready() { if (document.readyState === 'complete' && window.LanraVexLightbox) setTimeout(function () { " +
                             "Promise.resolve((function () { " + script + " })()).then(done); }, 300); else setTimeout(ready, 100); })(); })";
                         var command = new JObject { ["id"] = 1, ["method"] = "Runtime.evaluate", ["params"] = new JObject { ["expression"] = wrapped, ["awaitPromise"] = true, ["returnByValue"] = true } };
-                        socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(command.ToString())), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+                        Action evaluate = () => socket.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(command.ToString())), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+                        evaluate();
                         while (true)
                         {
                             var message = new StringBuilder();
@@ -159,7 +160,9 @@ namespace LanraVexGallery.Tests
                                 message.Append(Encoding.UTF8.GetString(buffer, 0, received.Count));
                             } while (!received.EndOfMessage);
                             JObject answer = JObject.Parse(message.ToString());
-                            if ((int?)answer["id"] == 1) return (string)answer["result"]["result"]["value"];
+                            // It ran in the blank page before the navigation to the url: run it again in the page.
+                            if ((int?)answer["id"] == 1 && (string)answer["error"]?["message"] == "Execution context was destroyed.") evaluate();
+                            else if ((int?)answer["id"] == 1) return (string)answer["result"]["result"]["value"];
                         }
                     }
                 }
