@@ -4,8 +4,8 @@ INSERT INTO roles VALUES (1, 0, 'Administrators'), (2, 0, 'Registered Users'), (
 INSERT INTO userroles VALUES (1, 2), (1, 3), (2, 2), (2, 4);
 -- tab 1 plain gallery, 2 hidden gallery, 3 blog integration, 4 nested by category, 5 nested by list,
 -- 6 Social Media Box, 7 PhotoSwipe, 8 a gallery of portal 1, which disables sharing buttons, 9 a module without a settings file,
--- 11 and 12 the third-party lightboxes lb3 and lb2.
-INSERT INTO tabmodules VALUES (1, 10, 0), (2, 20, 0), (3, 30, 0), (4, 40, 0), (5, 50, 0), (6, 60, 0), (7, 70, 0), (8, 80, 1), (9, 90, 0), (11, 110, 0), (12, 120, 0);
+-- 11 and 12 the third-party lightboxes lb3 and lb2, 13 nested galleries of an empty list that open media in a new window.
+INSERT INTO tabmodules VALUES (1, 10, 0), (2, 20, 0), (3, 30, 0), (4, 40, 0), (5, 50, 0), (6, 60, 0), (7, 70, 0), (8, 80, 1), (9, 90, 0), (11, 110, 0), (12, 120, 0), (13, 130, 0);
 
 INSERT INTO lvg_categories VALUES (1, 0, 'Nature', 'Pictures of nature'), (2, 0, 'Travel', 'Pictures and videos of journeys'),
     (3, 1, 'Portal one', 'The second portal');
@@ -24,7 +24,7 @@ INSERT INTO lvg_media (media_id, gallery_id, media_type, content, thumb, preview
     (7, 3, 'Image', '/Portals/0/LanraVexGallery/navy.jpg', 'navy.jpg', '/Portals/0/LanraVexGallery/navy.jpg', NULL, 'Harbour', 'A harbour at night', NULL, 2, '2026-03-01 10:00', NULL, NULL, 1),
     (8, 3, 'Video', '/Portals/0/LanraVexGallery/clip.mp4', 'gray.jpg', '', '/Portals/0/LanraVexGallery/gray.jpg', 'Clip', 'A short clip', NULL, 2, '2026-03-02 10:00', '640x360', NULL, 2),
     (9, 3, 'EmbedVideo', 'https://www.youtube.com/watch?v=dQw4w9WgXcQ&width=560&height=315', 'gray.jpg', '', '/Portals/0/LanraVexGallery/gray.jpg', 'On YouTube', 'A YouTube video', 'YouTube', 1, '2026-03-03 10:00', '560x315', 'https://www.youtube.com/watch?v=dQw4w9WgXcQ', 3),
-    (10, 3, 'EmbedVideo', 'https://vimeo.com/76979871', 'gray.jpg', '', '/Portals/0/LanraVexGallery/gray.jpg', 'On Vimeo', 'A Vimeo video', 'Vimeo', 1, '2026-03-04 10:00', NULL, 'https://vimeo.com/76979871', 4),
+    (10, 3, 'EmbedVideo', 'https://vimeo.com/76979871', 'gray.jpg', '', '/Portals/0/LanraVexGallery/gray.jpg', 'On Vimeo: the </script> tag', 'A Vimeo video', 'Vimeo', 1, '2026-03-04 10:00', NULL, 'https://vimeo.com/76979871', 4),
     (11, 3, 'EmbedVideo', 'https://example.org/no-video-here', 'gray.jpg', '', '/Portals/0/LanraVexGallery/gray.jpg', 'Broken', 'A URL without a video', 'Other', 1, '2026-03-05 10:00', NULL, 'https://example.org/no-video-here', 5),
     (12, 3, 'Music', '/Portals/0/LanraVexGallery/song.mp3', 'gray.jpg', '', '/Portals/0/LanraVexGallery/gray.jpg', 'Song', 'A song', NULL, 2, '2026-03-06 10:00', NULL, NULL, 6),
     (13, 4, 'Image', '/Portals/0/LanraVexGallery/teal.jpg', 'teal.jpg', '', NULL, 'Post picture', 'From the blog post', NULL, 1, '2026-04-01 10:00', NULL, NULL, 1),

@@ -2,7 +2,6 @@
 // A namespace without a type is not written to the assembly, so each holds one internal type.
 namespace DotNetNuke.Entities.Modules.Actions { internal class NamespaceHolder { } }
 namespace DotNetNuke.Security.Roles { internal class NamespaceHolder { } }
-namespace DotNetNuke.Services.Exceptions { internal class NamespaceHolder { } }
 namespace DotNetNuke.Services.FileSystem { internal class NamespaceHolder { } }
 namespace DotNetNuke.Services.ClientCapability { internal class NamespaceHolder { } }
 namespace DotNetNuke.Common.Utilities { internal class NamespaceHolder { } }

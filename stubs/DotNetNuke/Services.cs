@@ -1,4 +1,4 @@
-// Stand-in for DotNetNuke (DNN): localization, friendly URLs, security and AJAX services the LanraVexGallery control calls.
+// Stand-in for DotNetNuke (DNN): localization, friendly URLs, security, exception and AJAX services the LanraVexGallery control calls.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -106,6 +106,19 @@ namespace DotNetNuke.Common
         public static string AddHTTP(string strURL)
         {
             return strURL.Contains("://") ? strURL : HttpContext.Current.Request.Url.Scheme + "://" + strURL;
+        }
+    }
+}
+
+namespace DotNetNuke.Services.Exceptions
+{
+    public class Exceptions
+    {
+        /// <summary>Logs a module's failure (to the server's error output) and shows an error message in the module, after its controls.</summary>
+        public static void ProcessModuleLoadException(System.Web.UI.Control ctrl, Exception exc)
+        {
+            Console.Error.WriteLine(exc);
+            ctrl.Controls.Add(new System.Web.UI.LiteralControl("<div class=\"dnnFormMessage dnnFormWarning\">Error: the module is currently unavailable.</div>"));
         }
     }
 }

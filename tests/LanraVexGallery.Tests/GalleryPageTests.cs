@@ -83,6 +83,7 @@ namespace LanraVexGallery.Tests
             var notANumber = new Visitor().Get("tabid=1&mediaId=abc&lbmoduleId=10");
             Assert.Equal(new[] { "Red", "Green" }, notANumber.Texts("ng-media-title"));
             Assert.DoesNotContain("noConflict", notANumber.Html);
+            Assert.Contains("Error: the module is currently unavailable.", new Visitor().Get("tabid=1&ngGalleryId=abc&ngModuleId=10").Html);
         }
 
         [Fact]

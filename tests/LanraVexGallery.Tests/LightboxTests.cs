@@ -36,8 +36,8 @@ namespace LanraVexGallery.Tests
             Assert.Equal("76979871", (string)items[3]["videoId"]);
 
             string opened = Browser.Run(Visitor.PageUrl("tabid=7"), "jQuery('a[data-id=9]').click(); var o = jQuery('#lvg-overlay');" +
-                "var first = o.find('.lvg-media').html() + '|' + o.find('.lvg-title').text(); o.find('.lvg-next').click(); return first + '|' + o.find('.lvg-media').html();");
-            Assert.Matches("src=\"https://www.youtube.com/embed/dQw4w9WgXcQ\".*\\|On YouTube\\|.*src=\"https://player.vimeo.com/video/76979871\"", opened);
+                "var first = o.find('.lvg-media').html() + '|' + o.find('.lvg-title').text(); o.find('.lvg-next').click(); return first + '|' + o.find('.lvg-media').html() + '|' + o.find('.lvg-title').text();");
+            Assert.Matches("src=\"https://www.youtube.com/embed/dQw4w9WgXcQ\".*\\|On YouTube\\|.*src=\"https://player.vimeo.com/video/76979871\".*\\|On Vimeo: the </script> tag$", opened);
         }
 
         [Fact]
@@ -52,7 +52,11 @@ namespace LanraVexGallery.Tests
             Assert.Contains("\"DateUploaded\":\"2026-03-01T10:00:00\"", page.Html);
             Assert.Equal("dQw4w9WgXcQ", (string)items[2]["itemResource"]);
             Assert.DoesNotContain("downloadUrl", page.Html);
-            Assert.Contains("\"downloadUrl\":\"/DesktopModules/LanraVexGallery/Controls/getmdia.ashx?fp=", new Visitor("alice").Get("tabid=6").Html);
+            string members = new Visitor("alice").Get("tabid=6").Html;
+            Assert.Contains("\"downloadUrl\":\"/DesktopModules/LanraVexGallery/Controls/getmdia.ashx?fp=", members);
+            items = JArray.Parse(Regex.Match(members, @"LanraVexSmb\.init\(smbData60, \{[^}]*\}, (\[.*\])\); \}\);</script>").Groups[1].Value);
+            Assert.Equal(new[] { true, false, false, false, false, false }, items.Select(i => i["downloadUrl"] != null));
+            Assert.Null(items[5]["videoType"]);
 
             string opened = Browser.Run(Visitor.PageUrl("tabid=6"), "jQuery('a[data-id=7]').click(); var o = jQuery('#lvg-overlay');" +
                 "return o.find('.lvg-media').html() + '|' + o.find('.lvg-title').text() + '|' + o.find('.lvg-rating').text();");

@@ -1,13 +1,14 @@
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace LanraVexGallery.Tests
 {
     /// <summary>
     /// Nested galleries: tab 4 lists the galleries of category 1 (two a page, uploads and approvals on, back buttons top and bottom),
-    /// tab 5 the galleries 1, 3, 4 and 5 (two a page).
+    /// tab 5 the galleries 1, 3, 4 and 5 (two a page), tab 13 an empty list of galleries (",") whose media open in a new window.
     /// </summary>
     [Collection("Site")]
     public class NestedGalleryTests
@@ -75,6 +76,15 @@ namespace LanraVexGallery.Tests
             Assert.Equal(new[] { "Colours", "Videos" }, deepLinked.Texts("ng-gallery-title"));
             Assert.Equal(new[] { "Blog pictures", "Sunsets" }, new Visitor().Get("tabid=5&ngGalleryId=3&ngModuleId=50").PostBack("ctl02$lbBCTOPGallery").PostBack("ctl02$gvNestedPaging", "Page$2").Texts("ng-gallery-title"));
             Assert.Equal(new[] { "Red", "Green", "Blue", "Orange", "Purple" }, deepLinked.PostBack(FirstShowAll).Texts("ng-media-title"));
+
+            var empty = new Visitor().Get("tabid=13");
+            Assert.Contains(">Travel</a>", empty.Html);
+            Assert.Empty(empty.Texts("ng-gallery-title"));
+            var opened = new Visitor().Get("tabid=13&ngGalleryId=3&ngModuleId=130");
+            Assert.Equal(6, Regex.Matches(opened.Html, "target='_blank'").Count);
+            Assert.Equal(HttpStatusCode.OK, opened.PostBack("ctl02$btnBackButtonTop").Response.StatusCode);
+            Assert.Contains(">Travel</a>", opened.Html);
+            Assert.Equal(HttpStatusCode.OK, new Visitor().Get("tabid=13&ngGalleryId=3&ngModuleId=130").PostBack("ctl02$lbBCTOPGallery").Response.StatusCode);
 
             var linked = new Visitor().Get("tabid=4&mid=40&galid=1&foo=bar").PostBack(FirstShowAll).PostBack("ctl02$btnBackButtonTop");
             Assert.Equal(HttpStatusCode.Found, linked.Response.StatusCode);

@@ -214,7 +214,7 @@ namespace LanraVex.Modules.LanraVexGallery
                     else
                     {
                         strURL2 = PortalSettings.HomeDirectory + "swsuperslidemedia/" + ModuleId + "/" + lightboxGallerySettings.DisplayType + "/" + dsTemp.Tables[0].Rows[0].ItemArray[13].ToString();
-                        if (File.Exists(Server.MapPath(strURL2)))
+                        if (!generateWebp && File.Exists(Server.MapPath(strURL2))) // a WebP is generated, not copied from the original format
                         {
                             File.Copy(Server.MapPath(strURL2), Server.MapPath(strURL));
                         }
@@ -229,7 +229,8 @@ namespace LanraVex.Modules.LanraVexGallery
                                 iThumpSize = 8;
                             }
                             //Bitmap
-                            System.Drawing.Bitmap bm = new System.Drawing.Bitmap(Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[iThumpSize].ToString()));
+                            using (System.Drawing.Bitmap bm = new System.Drawing.Bitmap(Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[iThumpSize].ToString())))
+                            {
 
                             if (lightboxGallerySettings.NGGalResizeProportionally == "False")
                             {
@@ -258,6 +259,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
                             //Get rid of any resources used
                             bm.Dispose();
+                            }
                         }
                         dsTemp.Dispose();
                         return strURL;
@@ -334,7 +336,7 @@ namespace LanraVex.Modules.LanraVexGallery
         protected String TargetWin()
         {
             string strWindow = "";
-            if (lightboxGallerySettings.NewWindow == "False")
+            if (lightboxGallerySettings.NewWindow == "True")
             {
                 strWindow = "_blank";
             }

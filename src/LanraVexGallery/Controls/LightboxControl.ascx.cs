@@ -54,7 +54,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
             HttpBrowserCapabilities MyBrowser = Request.Browser;
 
-            if ((MyBrowser.Type.ToLower() == "ie10" && MyBrowser.MajorVersion == 10) || Regex.IsMatch(Request.UserAgent, "MSIE 10"))
+            if ((MyBrowser.Type.ToLower() == "ie10" && MyBrowser.MajorVersion == 10) || Regex.IsMatch(Request.UserAgent ?? "", "MSIE 10"))
             {
                 HtmlGenericControl innerhead = (HtmlGenericControl)Page.FindControl("innerhead");
                 Literal meta = new Literal();
@@ -101,10 +101,10 @@ namespace LanraVex.Modules.LanraVexGallery
 
             HostPath = HttpContext.Current.Request.Url.Scheme + Uri.SchemeDelimiter + HttpContext.Current.Request.ServerVariables["HTTP_HOST"].ToString();
 
-            if (Request.UserAgent.ToLowerInvariant().Contains("iphone")
+            if (Request.UserAgent != null && (Request.UserAgent.ToLowerInvariant().Contains("iphone")
                 || Request.UserAgent.ToLowerInvariant().Contains("ipod")
                 || Request.UserAgent.ToLowerInvariant().Contains("opera mini")
-                || Request.UserAgent.ToLowerInvariant().Contains("ipad"))
+                || Request.UserAgent.ToLowerInvariant().Contains("ipad")))
             {
                 isHTML5 = true;
             }
@@ -921,8 +921,9 @@ namespace LanraVex.Modules.LanraVexGallery
                 }
                 }
             }
-            catch (Exception) //Module failed to load
+            catch (Exception exc) //Module failed to load
             {
+                Exceptions.ProcessModuleLoadException(this, exc);
             }
         }
 

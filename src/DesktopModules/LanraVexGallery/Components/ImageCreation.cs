@@ -65,9 +65,11 @@ namespace LanraVex.Modules.LanraVexGallery
                     SaveWebp(thumb, file, webpQuality);
                     return;
                 }
-                var parameters = new EncoderParameters(1);
-                parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)jpegQuality);
-                thumb.Save(file, ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid), parameters);
+                using (var parameters = new EncoderParameters(1))
+                {
+                    parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)jpegQuality);
+                    thumb.Save(file, ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Jpeg.Guid), parameters);
+                }
             }
         }
 

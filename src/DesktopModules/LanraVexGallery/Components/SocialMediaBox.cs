@@ -132,7 +132,7 @@ namespace LanraVex.Modules.LanraVexGallery
         {
             var json = JObject.FromObject(item, JsonSerializer.Create(new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
             if (!smbMainSettings.ShowUploaderInfo) json.Remove("userIDUploader");
-            return json.ToString(Formatting.None);
+            return JsonConvert.SerializeObject(json, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeHtml });
         }
 
         public string GenerateScriptEnd(SmbScriptInitOptions options)

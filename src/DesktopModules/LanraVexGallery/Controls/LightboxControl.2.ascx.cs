@@ -163,6 +163,7 @@ namespace LanraVex.Modules.LanraVexGallery
             }
             
             var uniqueTitle1 = Server.HtmlDecode(embedCode.ToString());
+            if (!uniqueTitle1.Contains("width=\"") || !uniqueTitle1.Contains("height=\"")) return returnValue; // no size to read
             if ((info != null) && (info != DBNull.Value) && (type == "Video"))
             {
                 uniqueTitle1 = uniqueTitle1.Substring(uniqueTitle1.IndexOf("width") + 7);
@@ -265,7 +266,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
         protected string Getidname2()
         {
-            Random rand = new Random();
+            Random rand = new Random(Guid.NewGuid().GetHashCode());
             return rand.Next().ToString();
         }
         #endregion

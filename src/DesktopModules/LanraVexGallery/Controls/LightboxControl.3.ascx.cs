@@ -81,6 +81,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
                 JsonSerializerSettings settingsJson = new JsonSerializerSettings();
                 settingsJson.NullValueHandling = NullValueHandling.Ignore;
+                settingsJson.StringEscapeHandling = StringEscapeHandling.EscapeHtml; // the items stand in an inline script
 
                 SmbItemInitOptions seItem = new SmbItemInitOptions();
                 SmbScriptInitOptions seScript = null;
@@ -188,6 +189,7 @@ namespace LanraVex.Modules.LanraVexGallery
                     {
                         #region [SMB CASE]
 
+                        seItem = new SmbItemInitOptions { moduleID = seItem.moduleID, portalID = seItem.portalID, tabID = seItem.tabID, userIDVisitor = seItem.userIDVisitor };
                         seItem.mediaID = Convert.ToInt32(item["MediaId"]);
                         seItem.userIDUploader = Convert.ToInt32(item["MediaUploaderUserId"]);
                         seItem.mediaPosition = RepeatIndexCounter;

@@ -92,7 +92,7 @@ namespace LanraVex.Modules.LanraVexGallery
             
             catch (Exception ex)
             {
-                Response.Output.Write(ex.Message.ToString());
+                DotNetNuke.Services.Exceptions.Exceptions.ProcessModuleLoadException(this, ex);
             }
         }
 
@@ -120,7 +120,7 @@ namespace LanraVex.Modules.LanraVexGallery
             }
             catch (Exception ex)
             {
-                Response.Output.Write(ex.Message.ToString());
+                DotNetNuke.Services.Exceptions.Exceptions.ProcessModuleLoadException(this, ex);
             }
         }
 
@@ -141,7 +141,7 @@ namespace LanraVex.Modules.LanraVexGallery
             }
             catch (Exception ex)
             {
-                Response.Output.Write(ex.Message.ToString());
+                DotNetNuke.Services.Exceptions.Exceptions.ProcessModuleLoadException(this, ex);
             }
         }
 
@@ -202,7 +202,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 {
                     strGalsSort = strGalsSort + aGal + "','";
                 }
-                strGalsSort = strGalsSort.Substring(0, strGalsSort.Length - 2);
+                strGalsSort = strGalsSort.Substring(0, Math.Max(0, strGalsSort.Length - 2));
                 dsGalleriesToShow.Clear();
                 dsGalleriesToShow = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, strGalsSort, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, this.localecode);
 
@@ -363,7 +363,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 {
                     strGalsSort = strGalsSort + aGal + "','";
                 }
-                strGalsSort = strGalsSort.Substring(0, strGalsSort.Length - 2);
+                strGalsSort = strGalsSort.Substring(0, Math.Max(0, strGalsSort.Length - 2));
                 ds = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, strGalsSort, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, this.localecode);
 
                 dlNestedCategory.RepeatColumns = NGColumns;

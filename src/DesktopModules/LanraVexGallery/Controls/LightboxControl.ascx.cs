@@ -318,6 +318,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 mediaURL = Globals.NavigateURL(this.TabId, "", param);
             }
             else mediaURL = Globals.NavigateURL(this.TabId, "");
+            outQueryStrings = outQueryStrings.TrimStart('&'); // callers give "&mo=..."; the separator is added here
             if (mediaURL.Contains("?"))
                 mediaURL = mediaURL + "&" + outQueryStrings;
             else
@@ -449,11 +450,12 @@ namespace LanraVex.Modules.LanraVexGallery
 
             if (File.Exists(Server.MapPath(thumbPath)))
                 return thumbPath;
+            if (supportWebp) return GetThumbPath(ViewerThumb, pictureId, false); // no WebP of it: the original format, not copied under a .webp name
 
             ThumbPathCommon = base.PortalSettings.HomeDirectory.ToString() + @"LanraVexGallery-" + base.ModuleId.ToString() + @"/" + lightboxGallerySettings.DisplayType + @"/CacheData/" + ViewerThumb.ToString();
             if (File.Exists(Server.MapPath(ThumbPathCommon)))
             {
-                File.Copy(Server.MapPath(ThumbPathCommon), Server.MapPath(thumbPath));
+                File.Copy(Server.MapPath(ThumbPathCommon), Server.MapPath(thumbPath), true);
             }
             return thumbPath;
         }

@@ -156,7 +156,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 concatenatedGalleries = concatenatedGalleries + GGalleryID + ",";
             }
 
-            concatenatedGalleries = concatenatedGalleries.Substring(0, concatenatedGalleries.Length - 1);
+            concatenatedGalleries = concatenatedGalleries.TrimEnd(',');
 
             dsGalleriesToShow = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, concatenatedGalleries, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, localecode);
             dsGalleriesToShow.Tables[0].DefaultView.Sort = lightboxGallerySettings.NestedSorting + " " + lightboxGallerySettings.NestedSortingAscType;
