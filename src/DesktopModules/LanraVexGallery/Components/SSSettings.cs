@@ -1,4 +1,4 @@
-namespace dotnetnuke
+namespace LanraVex.Modules.LanraVexGallery
 {
     /// <summary>
     /// Settings of one lightbox gallery module, read from its settings file by Page_Load.

@@ -13,7 +13,7 @@ namespace LanraVex.Modules.LanraVexGallery
     using System.IO;
     using System.Data.OleDb;
     using System.Collections.Generic;
-    using dotnetnuke;
+    using DotNetNuke;
     using DotNetNuke.Entities.Modules;
     using DotNetNuke.Security;
     using DotNetNuke.Security.Roles;
