@@ -15,10 +15,10 @@ namespace LanraVex.Modules.LanraVexGallery
         public const string _MediaVideo = "Video";
         public const string _MediaServicedVideo = "EmbedVideo";
         public const string _MediaAudio = "Music";
-        public const string _Amphersand = "&mid=";
-        public const string _Equal = "&key=";
+        public const string _MidParameter = "&mid=";
+        public const string _KeyParameter = "&key=";
         /// <summary>Resource file of the lightbox texts (LightboxText1..17).</summary>
-        public const string _SplashServer = "/DesktopModules/LanraVexGallery/Controls/App_LocalResources/SharedResources.resx";
+        public const string _SharedResourceFile = "/DesktopModules/LanraVexGallery/Controls/App_LocalResources/SharedResources.resx";
 
         public static string GetAlt(string title, string mediaType)
         {
@@ -28,7 +28,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
     public class MediaHelper
     {
-        public const string _TabId = "&mo=";
+        public const string _ModuleId = "&mo=";
         public const string _MediaId = "&pid=";
     }
 

@@ -270,7 +270,7 @@ namespace LanraVex.Modules.LanraVexGallery
                         seItem.ratingValue = ((decimal)item["MediaRatingHit"]).ToString(CultureInfo.InvariantCulture);
                         if (item["MediaParentJournalId"] != DBNull.Value)
                             seItem.journaID = Convert.ToInt32(item["MediaParentJournalId"]);
-                        seItem.mediaBackURL = GetCurrentPageURL(CurrentPageQueryStrings, MediaHelper._TabId + ModuleId.ToString() + MediaHelper._MediaId + item["MediaId"].ToString()) + MediaMethods._Amphersand + ModuleId.ToString() + MediaMethods._Equal + item["MediaId"].ToString();
+                        seItem.mediaBackURL = GetCurrentPageURL(CurrentPageQueryStrings, MediaHelper._ModuleId + ModuleId.ToString() + MediaHelper._MediaId + item["MediaId"].ToString()) + MediaMethods._MidParameter + ModuleId.ToString() + MediaMethods._KeyParameter + item["MediaId"].ToString();
 
 
                         if (RepeatIndexCounter != 0) edsLightboxItemJavaScript.Append(",");
@@ -327,7 +327,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
 
                     string appPath = Request.ApplicationPath.TrimEnd('/');
-                    string escPathPlusEsc = appPath + MediaMethods._SplashServer;
+                    string resourceFile = appPath + MediaMethods._SharedResourceFile;
                     string nl = Environment.NewLine;
                     string finalJS = "jQuery(document).ready(function () {" + nl +
                         "jQuery(\"#" + dlTableGallery.ClientID + "\").PhotoSwipeFramework3Clite(" + nl +
@@ -353,23 +353,23 @@ namespace LanraVex.Modules.LanraVexGallery
                         //end social button
                         "}," + nl +
                         "{" + nl +
-                        "text1 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText1.Text", escPathPlusEsc)) + "'," + nl +
-                        "text2 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText2.Text", escPathPlusEsc)) + "'," + nl +
-                        "text3 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText3.Text", escPathPlusEsc)) + "'," + nl +
-                        "text4 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText4.Text", escPathPlusEsc)) + "'," + nl +
-                        "text5 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText5.Text", escPathPlusEsc)) + "'," + nl +
-                        "text6 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText6.Text", escPathPlusEsc)) + "'," + nl +
-                        "text7 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText7.Text", escPathPlusEsc)) + "'," + nl +
-                        "text8 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText8.Text", escPathPlusEsc)) + "'," + nl +
-                        "text9 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText9.Text", escPathPlusEsc)) + "'," + nl +
-                        "text10 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText10.Text", escPathPlusEsc)) + "'," + nl +
-                        "text11 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText11.Text", escPathPlusEsc)) + "'," + nl +
-                        "text12 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText12.Text", escPathPlusEsc)) + "'," + nl +
-                        "text13 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText13.Text", escPathPlusEsc)) + "'," + nl +
-                        "text14 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText14.Text", escPathPlusEsc)) + "'," + nl +
-                        "text15 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText15.Text", escPathPlusEsc)) + "'," + nl +
-                        "text16 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText16.Text", escPathPlusEsc)) + "'," + nl +
-                        "text17 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText17.Text", escPathPlusEsc)) + "'" + nl +
+                        "text1 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText1.Text", resourceFile)) + "'," + nl +
+                        "text2 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText2.Text", resourceFile)) + "'," + nl +
+                        "text3 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText3.Text", resourceFile)) + "'," + nl +
+                        "text4 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText4.Text", resourceFile)) + "'," + nl +
+                        "text5 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText5.Text", resourceFile)) + "'," + nl +
+                        "text6 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText6.Text", resourceFile)) + "'," + nl +
+                        "text7 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText7.Text", resourceFile)) + "'," + nl +
+                        "text8 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText8.Text", resourceFile)) + "'," + nl +
+                        "text9 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText9.Text", resourceFile)) + "'," + nl +
+                        "text10 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText10.Text", resourceFile)) + "'," + nl +
+                        "text11 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText11.Text", resourceFile)) + "'," + nl +
+                        "text12 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText12.Text", resourceFile)) + "'," + nl +
+                        "text13 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText13.Text", resourceFile)) + "'," + nl +
+                        "text14 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText14.Text", resourceFile)) + "'," + nl +
+                        "text15 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText15.Text", resourceFile)) + "'," + nl +
+                        "text16 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText16.Text", resourceFile)) + "'," + nl +
+                        "text17 : '" + StringHelpers.escapeJavaScriptString(DotNetNuke.Services.Localization.Localization.GetString("LightboxText17.Text", resourceFile)) + "'" + nl +
                         "}," + nl +
                         "{" + nl +
                         "items : " + edsLightboxItemJavaScript.ToString() + "," + nl +
