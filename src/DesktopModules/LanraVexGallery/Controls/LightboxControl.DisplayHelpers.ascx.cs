@@ -162,36 +162,36 @@ namespace LanraVex.Modules.LanraVexGallery
                 returnValue = "";
             }
             
-            var uniqueTitle1 = Server.HtmlDecode(embedCode.ToString());
-            if (!uniqueTitle1.Contains("width=\"") || !uniqueTitle1.Contains("height=\"")) return returnValue; // no size to read
+            var decodedCode = Server.HtmlDecode(embedCode.ToString());
+            if (!decodedCode.Contains("width=\"") || !decodedCode.Contains("height=\"")) return returnValue; // no size to read
             if ((info != null) && (info != DBNull.Value) && (type == "Video"))
             {
-                uniqueTitle1 = uniqueTitle1.Substring(uniqueTitle1.IndexOf("width") + 7);
-                string width = uniqueTitle1.Substring(0, uniqueTitle1.IndexOf('"') );
+                decodedCode = decodedCode.Substring(decodedCode.IndexOf("width") + 7);
+                string width = decodedCode.Substring(0, decodedCode.IndexOf('"') );
 
-                uniqueTitle1 = uniqueTitle1.Substring(uniqueTitle1.IndexOf("height") + 8);
-                string height = uniqueTitle1.Substring(0, uniqueTitle1.IndexOf('"'));
+                decodedCode = decodedCode.Substring(decodedCode.IndexOf("height") + 8);
+                string height = decodedCode.Substring(0, decodedCode.IndexOf('"'));
 
                 returnValue = "width: " + width + "; height: " + height;
             }
             else if ((info != null) && (info != DBNull.Value) && (type == "Webpage"))
             {
-                uniqueTitle1 = uniqueTitle1.Substring(uniqueTitle1.IndexOf("width") + 7);
-                string width = uniqueTitle1.Substring(0, uniqueTitle1.IndexOf('"'));
+                decodedCode = decodedCode.Substring(decodedCode.IndexOf("width") + 7);
+                string width = decodedCode.Substring(0, decodedCode.IndexOf('"'));
 
-                uniqueTitle1 = uniqueTitle1.Substring(uniqueTitle1.IndexOf("height") + 8);
-                string height = uniqueTitle1.Substring(0, uniqueTitle1.IndexOf('"'));
+                decodedCode = decodedCode.Substring(decodedCode.IndexOf("height") + 8);
+                string height = decodedCode.Substring(0, decodedCode.IndexOf('"'));
 
                 returnValue = "width: " + width + "; height: " + height;
             } else
             {
                 try
                 {
-                    uniqueTitle1 = uniqueTitle1.Substring(uniqueTitle1.IndexOf("width") + 7);
-                    string width = uniqueTitle1.Substring(0, uniqueTitle1.IndexOf('"'));
+                    decodedCode = decodedCode.Substring(decodedCode.IndexOf("width") + 7);
+                    string width = decodedCode.Substring(0, decodedCode.IndexOf('"'));
 
-                    uniqueTitle1 = uniqueTitle1.Substring(uniqueTitle1.IndexOf("height") + 8);
-                    string height = uniqueTitle1.Substring(0, uniqueTitle1.IndexOf('"'));
+                    decodedCode = decodedCode.Substring(decodedCode.IndexOf("height") + 8);
+                    string height = decodedCode.Substring(0, decodedCode.IndexOf('"'));
 
                     returnValue = "width: " + width + "; height: " + height;
                 }
@@ -202,8 +202,8 @@ namespace LanraVex.Modules.LanraVexGallery
 
         protected string GetDescription(object Descp)
         {
-            string uniqueTitle1 = Descp.ToString().Replace("\\", "&#92;");
-            string returnString = uniqueTitle1.Replace(System.Environment.NewLine, string.Empty);
+            string description = Descp.ToString().Replace("\\", "&#92;");
+            string returnString = description.Replace(System.Environment.NewLine, string.Empty);
 
             return returnString;            
         }
@@ -211,10 +211,10 @@ namespace LanraVex.Modules.LanraVexGallery
         protected string GetDescription2(object Descp)
         {
             string returnString = "";
-            string uniqueTitle1 = Descp.ToString().Replace((string)"\\", (string)"&#92;");
+            string description = Descp.ToString().Replace((string)"\\", (string)"&#92;");
             if (lightboxGallerySettings.InfoButton == "show")
             {
-                returnString = uniqueTitle1.Replace(System.Environment.NewLine, string.Empty);
+                returnString = description.Replace(System.Environment.NewLine, string.Empty);
                 returnString = Server.HtmlDecode(returnString);
                 returnString = Regex.Replace(returnString, "<.*?>", string.Empty);
                 return returnString;
@@ -231,8 +231,8 @@ namespace LanraVex.Modules.LanraVexGallery
 
             if (showLightboxDescription)
             {
-                string uniqueTitle1 = Descp.ToString().Replace((string)"\\", (string)"&#92;");
-                return uniqueTitle1;
+                string description = Descp.ToString().Replace((string)"\\", (string)"&#92;");
+                return description;
             }
             else
             {
@@ -242,7 +242,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
         protected string Getidname()
         {
-            if (!procitano)
+            if (!idNameIssued)
             {     
                 StringBuilder sb = new StringBuilder();
                 Random rand = new Random();
@@ -252,14 +252,14 @@ namespace LanraVex.Modules.LanraVexGallery
                     char c = Convert.ToChar(Convert.ToInt32(Math.Floor(26 * rand.NextDouble() + 65)));
                     sb.Append(c);
                 }
-                SomeCounter++;
-                this.ViewState["Smece"] = sb.ToString() + SomeCounter.ToString();
-                procitano = true;
-                return sb.ToString() + SomeCounter.ToString();
+                IdNameCounter++;
+                this.ViewState["Smece"] = sb.ToString() + IdNameCounter.ToString();
+                idNameIssued = true;
+                return sb.ToString() + IdNameCounter.ToString();
             }
             else
             {
-                procitano = false;
+                idNameIssued = false;
                 return this.ViewState["Smece"] as string;
             }
         }

@@ -86,7 +86,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 SmbItemInitOptions seItem = new SmbItemInitOptions();
                 SmbScriptInitOptions seScript = null;
 
-                LightBoxType currentLightobx_Type = LightBoxType.None;
+                LightBoxType currentLightboxType = LightBoxType.None;
 
 
                 if (lightboxGallerySettings.LightboxSelection == "0")
@@ -113,12 +113,12 @@ namespace LanraVex.Modules.LanraVexGallery
                     //signal starting
                     edsLightboxItemJavaScript.Append(socialMediaBox.GenerateScriptInit(seScript, galleryPortalSettings.DisableSharingButtons, null));
                     CurrentPageQueryStrings = GetCurrentPageQueryStrings();
-                    currentLightobx_Type = LightBoxType.SMB;
+                    currentLightboxType = LightBoxType.SMB;
 
                 }
                 else if (lightboxGallerySettings.LightboxSelection == "1" || lightboxGallerySettings.LightboxSelection == "2") //Photoswipe, Smb-Lite
                 {
-                    currentLightobx_Type = LightBoxType.SMBLite;
+                    currentLightboxType = LightBoxType.SMBLite;
                     smbLiteSettings = SmbLiteSettingsDataDB.GetSmbLiteSettings(PortalId, ModuleId);
 
                     edsLightboxItemJavaScript.Append("[");
@@ -185,7 +185,7 @@ namespace LanraVex.Modules.LanraVexGallery
                     item["RowNumber"] = RepeatIndexCounter;
 
                     #region [Create Json]
-                    if (currentLightobx_Type == LightBoxType.SMB)
+                    if (currentLightboxType == LightBoxType.SMB)
                     {
                         #region [SMB CASE]
 
@@ -282,14 +282,14 @@ namespace LanraVex.Modules.LanraVexGallery
 
                         #endregion
                     }
-                    else if (currentLightobx_Type == LightBoxType.SMBLite || currentLightobx_Type == LightBoxType.PhotoSwipe)
+                    else if (currentLightboxType == LightBoxType.SMBLite || currentLightboxType == LightBoxType.PhotoSwipe)
                     {
-                        Item item_PhotoSwipe = GenerateSmbLightItem(item, smbLiteSettings, CurrentPageQueryStrings, useFriendlyUrls, PortalId, TabId, ref loadFlwPlayer5, ref loadAudioJS);
-                        if (item_PhotoSwipe != null)
+                        Item photoSwipeItem = GenerateSmbLightItem(item, smbLiteSettings, CurrentPageQueryStrings, useFriendlyUrls, PortalId, TabId, ref loadFlwPlayer5, ref loadAudioJS);
+                        if (photoSwipeItem != null)
                         {
                             if (RepeatIndexCounter != 0) edsLightboxItemJavaScript.Append(",");
 
-                            edsLightboxItemJavaScript.Append(JsonConvert.SerializeObject(item_PhotoSwipe, Newtonsoft.Json.Formatting.None, settingsJson));
+                            edsLightboxItemJavaScript.Append(JsonConvert.SerializeObject(photoSwipeItem, Newtonsoft.Json.Formatting.None, settingsJson));
                         }
                     }
                     #endregion
@@ -298,7 +298,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 }
 
                 dsImages.AcceptChanges();
-                if (currentLightobx_Type == LightBoxType.SMB)
+                if (currentLightboxType == LightBoxType.SMB)
                 {
                     #region [End SMB Script]
                     edsLightboxItemJavaScript.Append(socialMediaBox.GenerateScriptEnd(seScript));
@@ -308,20 +308,20 @@ namespace LanraVex.Modules.LanraVexGallery
                     System.Web.UI.ScriptManager.RegisterStartupScript(upTableGallery, upTableGallery.GetType(), "key_" + ModuleId.ToString(), edsLightboxItemJavaScript.ToString(),false);
                     #endregion
                 }
-                else if (currentLightobx_Type == LightBoxType.SMBLite || currentLightobx_Type == LightBoxType.PhotoSwipe)
+                else if (currentLightboxType == LightBoxType.SMBLite || currentLightboxType == LightBoxType.PhotoSwipe)
                 {
                     edsLightboxItemJavaScript.Append("]");
 
                     ltedsLightBoxData.Text = edsLightboxData.ToString();
 
-                    int transation_ms = 0;
+                    int transitionMs = 0;
                     switch (smbLiteSettings.WrapperResizeDuration)
                     {
                         case WrapperResizeDurationValues.slow :
-                            transation_ms = 200;
+                            transitionMs = 200;
                             break;
                         case WrapperResizeDurationValues.slowest:
-                            transation_ms = 500;
+                            transitionMs = 500;
                             break;
                     }
 
@@ -339,7 +339,7 @@ namespace LanraVex.Modules.LanraVexGallery
                         "bUseWistia: false," + nl +
                         "bUsePhotoswipe : false," + nl +
                         "bOnLoadPlay : " + PlayOnLoadLB.ToLower() + "," + nl +
-                        "transationTimeMS : " + transation_ms.ToString() + "," + nl +
+                        "transationTimeMS : " + transitionMs.ToString() + "," + nl +
                         "galleryPath : '" + appPath + "'," + nl +
                         "smbType : " + ((lightboxGallerySettings.LightboxSelection == "2").ToString().ToLower()) + "," + nl + //Smb-Lite
                         "showSocialButtons : true, " + nl +
@@ -426,14 +426,14 @@ namespace LanraVex.Modules.LanraVexGallery
             }
 
             #region [ Gallery (Title/Description) ]
-            GalleryInfo t1 = DataAcess.LoadGalleryInfoByGalleryIDTitleAndDescription(PortalId, int.Parse(lightboxGallerySettings.GalleryID), localecode);
+            GalleryInfo galleryInfo = DataAcess.LoadGalleryInfoByGalleryIDTitleAndDescription(PortalId, int.Parse(lightboxGallerySettings.GalleryID), localecode);
             //Display title,description for a particular gallery selected
             if (lightboxGallerySettings.ShowDescription == "1" || lightboxGallerySettings.ShowTitle == "1")
             {
-                if (lightboxGallerySettings.ShowDescription == "1" && t1.Description != null)
+                if (lightboxGallerySettings.ShowDescription == "1" && galleryInfo.Description != null)
                 {
                     lblTGDescription.Visible = true;
-                    lblTGDescription.Text = t1.Description;
+                    lblTGDescription.Text = galleryInfo.Description;
                 }
                 else
                 {
@@ -443,7 +443,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 if (lightboxGallerySettings.ShowTitle == "1")
                 {
                     lblTGTitle.Visible = true;
-                    lblTGTitle.Text = t1.Title;
+                    lblTGTitle.Text = galleryInfo.Title;
                 }
                 else
                 {
@@ -454,13 +454,13 @@ namespace LanraVex.Modules.LanraVexGallery
             #region [ Nested Gallery Breadcrumb ]
             if (lightboxGallerySettings.DisplayNestedGalleries == "true")
             {
-                int roleIDD = DataAcess.SelectCategoryId(PortalId, int.Parse(ViewState["PrevGalleryIDToOpen"] as string));
+                int categoryId = DataAcess.SelectCategoryId(PortalId, int.Parse(ViewState["PrevGalleryIDToOpen"] as string));
 
-                DataSet ds2 = DataAcess.SelectLocalizedCategoryTitleDescription(PortalId, roleIDD, localecode);
+                DataSet dsCategory = DataAcess.SelectLocalizedCategoryTitleDescription(PortalId, categoryId, localecode);
 
-                lbBCTOPGallery.Text = ds2.Tables[0].Rows[0].ItemArray[1].ToString();
-                ds2.Dispose();
-                lblBCGallery.Text = t1.Title;
+                lbBCTOPGallery.Text = dsCategory.Tables[0].Rows[0].ItemArray[1].ToString();
+                dsCategory.Dispose();
+                lblBCGallery.Text = galleryInfo.Title;
 
 
                 string[] nestedParamsss = new string[2];

@@ -50,9 +50,9 @@ namespace LanraVex.Modules.LanraVexGallery
                 gvNestedPaging.DataBind();
             }
             //Get Category ID
-            int CatIndexNo = Convert.ToInt32(this.ViewState["NestedCategory"]);
+            int categoryId = Convert.ToInt32(this.ViewState["NestedCategory"]);
             //Get Localized Category Title and  Description
-            DataSet dsNTitleDesc = DataAcess.SelectLocalizedCategoryTitleDescription(PortalId, CatIndexNo, localecode);
+            DataSet dsNTitleDesc = DataAcess.SelectLocalizedCategoryTitleDescription(PortalId, categoryId, localecode);
             this.lbBCTOPGallery.Text = dsNTitleDesc.Tables[0].Rows[0].ItemArray[1].ToString();
         }
 
@@ -195,16 +195,16 @@ namespace LanraVex.Modules.LanraVexGallery
             }
             else
             {
-                string[] GalsSort = lightboxGallerySettings.NGGalleriesToShow.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                string[] galleryIds = lightboxGallerySettings.NGGalleriesToShow.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 
-                string strGalsSort = " ";
-                foreach (string aGal in GalsSort)
+                string galleryList = " ";
+                foreach (string galleryId in galleryIds)
                 {
-                    strGalsSort = strGalsSort + aGal + "','";
+                    galleryList = galleryList + galleryId + "','";
                 }
-                strGalsSort = strGalsSort.Substring(0, Math.Max(0, strGalsSort.Length - 2));
+                galleryList = galleryList.Substring(0, Math.Max(0, galleryList.Length - 2));
                 dsGalleriesToShow.Clear();
-                dsGalleriesToShow = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, strGalsSort, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, this.localecode);
+                dsGalleriesToShow = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, galleryList, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, this.localecode);
 
                 dlNestedCategory.RepeatColumns = NGColumns;
 
@@ -228,10 +228,10 @@ namespace LanraVex.Modules.LanraVexGallery
             }
 
             //Get Category ID
-            int CatIndexNo = DataAcess.SelectCategoryId(PortalId, int.Parse(this.ViewState["NGCategoryID"] as string));
+            int categoryId = DataAcess.SelectCategoryId(PortalId, int.Parse(this.ViewState["NGCategoryID"] as string));
 
             //Get Localized Category Title and  Description
-            DataSet dsNTitleDesc = DataAcess.SelectLocalizedCategoryTitleDescription(PortalId, CatIndexNo, localecode);
+            DataSet dsNTitleDesc = DataAcess.SelectLocalizedCategoryTitleDescription(PortalId, categoryId, localecode);
             this.lbBCTOPGallery.Text = dsNTitleDesc.Tables[0].Rows[0].ItemArray[1].ToString();
             this.lblBCGallery.Text = "";
             this.pnlNestedGalleries.Visible = true;
@@ -244,10 +244,10 @@ namespace LanraVex.Modules.LanraVexGallery
         {
             if (e.CommandName == "ShowAll")
             {
-                HiddenField hfNGCatIDNo = (HiddenField)e.Item.FindControl("hdnGalleryId");
-                this.ViewState["NGCatIDNoText"] = hfNGCatIDNo.Value;
-                this.ViewState["NGCategoryID"] = hfNGCatIDNo.Value;
-                this.hfNestedOpen.Value = hfNGCatIDNo.Value;
+                HiddenField hfGalleryId = (HiddenField)e.Item.FindControl("hdnGalleryId");
+                this.ViewState["NGCatIDNoText"] = hfGalleryId.Value;
+                this.ViewState["NGCategoryID"] = hfGalleryId.Value;
+                this.hfNestedOpen.Value = hfGalleryId.Value;
 
                 //Test for User Upload Galleries here
                 //If User Upload Galleries are enabled and the user is not logged in make sure the
@@ -294,9 +294,9 @@ namespace LanraVex.Modules.LanraVexGallery
                         dsApproveRoles = DataAcess.GetApproveRoles(ModuleId);
 
                         string ApproveRoles = "";
-                        foreach (DataRow drArr in dsApproveRoles.Tables[0].Rows)
+                        foreach (DataRow drApproveRoles in dsApproveRoles.Tables[0].Rows)
                         {
-                            ApproveRoles = ApproveRoles + drArr.ItemArray[0].ToString() + ",";
+                            ApproveRoles = ApproveRoles + drApproveRoles.ItemArray[0].ToString() + ",";
                         }
                         if (PortalSecurity.IsInRoles(ApproveRoles) || PortalSecurity.IsInRole(this.PortalSettings.AdministratorRoleName))
                         {
@@ -357,14 +357,14 @@ namespace LanraVex.Modules.LanraVexGallery
             else
             {
                 DataSet ds = new DataSet();
-                string[] GalsSort = lightboxGallerySettings.NGGalleriesToShow.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                string strGalsSort = " ";
-                foreach (string aGal in GalsSort)
+                string[] galleryIds = lightboxGallerySettings.NGGalleriesToShow.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                string galleryList = " ";
+                foreach (string galleryId in galleryIds)
                 {
-                    strGalsSort = strGalsSort + aGal + "','";
+                    galleryList = galleryList + galleryId + "','";
                 }
-                strGalsSort = strGalsSort.Substring(0, Math.Max(0, strGalsSort.Length - 2));
-                ds = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, strGalsSort, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, this.localecode);
+                galleryList = galleryList.Substring(0, Math.Max(0, galleryList.Length - 2));
+                ds = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, galleryList, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, this.localecode);
 
                 dlNestedCategory.RepeatColumns = NGColumns;
 

@@ -13,29 +13,29 @@ namespace LanraVex.Modules.LanraVexGallery
         protected String GetMediaInfo(object objGalleryID)
         {
             string TGControlPath = ControlPath.Replace("/Controls/LightboxControl.ascx", "");
-            string strRet = DotNetNuke.Services.Localization.Localization.GetString("txtPic", TGControlPath);
+            string strPic = DotNetNuke.Services.Localization.Localization.GetString("txtPic", TGControlPath);
             string strMov = DotNetNuke.Services.Localization.Localization.GetString("txtVid", TGControlPath);
             string strAud = DotNetNuke.Services.Localization.Localization.GetString("txtAud", TGControlPath);
             string strEmb = DotNetNuke.Services.Localization.Localization.GetString("txtEmb", TGControlPath);
 
             int iGalleryId = Convert.ToInt32(objGalleryID);
-            var GMC = DataAcess.GetNumberOfMediaInGallery(PortalId, iGalleryId);
+            var mediaCount = DataAcess.GetNumberOfMediaInGallery(PortalId, iGalleryId);
             string strMediatypes = "</li>";
-            if (GMC.ImageCount > 0)
+            if (mediaCount.ImageCount > 0)
             {
-                strMediatypes = strMediatypes + "<li>" + strRet + " - " + GMC.ImageCount + "</li>";
+                strMediatypes = strMediatypes + "<li>" + strPic + " - " + mediaCount.ImageCount + "</li>";
             }
-            if (GMC.VideoCount > 0)
+            if (mediaCount.VideoCount > 0)
             {
-                strMediatypes = strMediatypes + "<li>" + strMov + " - " + GMC.VideoCount + "</li>";
+                strMediatypes = strMediatypes + "<li>" + strMov + " - " + mediaCount.VideoCount + "</li>";
             }
-            if (GMC.EmbededVideoCount > 0)
+            if (mediaCount.EmbededVideoCount > 0)
             {
-                strMediatypes = strMediatypes + "<li>" + strEmb + " - " + GMC.EmbededVideoCount + "</li>";
+                strMediatypes = strMediatypes + "<li>" + strEmb + " - " + mediaCount.EmbededVideoCount + "</li>";
             }
-            if (GMC.AudioCount > 0)
+            if (mediaCount.AudioCount > 0)
             {
-                strMediatypes = strMediatypes + "<li>" + strAud + " - " + GMC.AudioCount + "</li>";
+                strMediatypes = strMediatypes + "<li>" + strAud + " - " + mediaCount.AudioCount + "</li>";
             }
             if (strMediatypes.Length > 5)
             {
@@ -221,37 +221,37 @@ namespace LanraVex.Modules.LanraVexGallery
                         else
                         {
                             
-                            int iThumpSize = 9;
+                            int pictureColumn = 9;
                             string strMediaPath = dsTemp.Tables[0].Rows[0].ItemArray[9].ToString();
                             string strMediaType = dsTemp.Tables[0].Rows[0].ItemArray[11].ToString();
                             if (strMediaType == "image")
                             {
-                                iThumpSize = 8;
+                                pictureColumn = 8;
                             }
                             //Bitmap
-                            using (System.Drawing.Bitmap bm = new System.Drawing.Bitmap(Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[iThumpSize].ToString())))
+                            using (System.Drawing.Bitmap bm = new System.Drawing.Bitmap(Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[pictureColumn].ToString())))
                             {
 
                             if (lightboxGallerySettings.NGGalResizeProportionally == "False")
                             {
-                                ImageCreation.SmartResizeAndCrop(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[iThumpSize].ToString()), ModuleId, lightboxGallerySettings.DisplayType,
+                                ImageCreation.SmartResizeAndCrop(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[pictureColumn].ToString()), ModuleId, lightboxGallerySettings.DisplayType,
                                     int.Parse(lightboxGallerySettings.NGThumbWidth), int.Parse(lightboxGallerySettings.NGThumbHeight),
                                     dsTemp.Tables[0].Rows[0].ItemArray[4].ToString() + "/", Convert.ToInt32(lightboxGallerySettings.JpegQuality), false, 95);
                                 if (generateWebp)
                                 {
-                                    ImageCreation.SmartResizeAndCrop(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[iThumpSize].ToString()), ModuleId, lightboxGallerySettings.DisplayType,
+                                    ImageCreation.SmartResizeAndCrop(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[pictureColumn].ToString()), ModuleId, lightboxGallerySettings.DisplayType,
                                                                        int.Parse(lightboxGallerySettings.NGThumbWidth), int.Parse(lightboxGallerySettings.NGThumbHeight),
                                                                        dsTemp.Tables[0].Rows[0].ItemArray[4].ToString() + "/", Convert.ToInt32(lightboxGallerySettings.JpegQuality), true, Convert.ToInt32(lightboxGallerySettings.WebpImageQuality));
                                 }
                             }
                             else
                             {
-                                ImageCreation.GenerateViewerThumb(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[iThumpSize].ToString()), ModuleId, lightboxGallerySettings.DisplayType,
+                                ImageCreation.GenerateViewerThumb(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[pictureColumn].ToString()), ModuleId, lightboxGallerySettings.DisplayType,
                                     int.Parse(lightboxGallerySettings.NGThumbWidth), int.Parse(lightboxGallerySettings.NGThumbHeight),
                                     dsTemp.Tables[0].Rows[0].ItemArray[4].ToString() + "/", Convert.ToInt32(lightboxGallerySettings.JpegQuality), false, 95);
                                 if (generateWebp)
                                 {
-                                    ImageCreation.GenerateViewerThumb(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[iThumpSize].ToString()), ModuleId, lightboxGallerySettings.DisplayType,
+                                    ImageCreation.GenerateViewerThumb(PortalSettings.HomeDirectoryMapPath, PortalSettings.HomeDirectory, Server.MapPath(dsTemp.Tables[0].Rows[0].ItemArray[pictureColumn].ToString()), ModuleId, lightboxGallerySettings.DisplayType,
                                                                      int.Parse(lightboxGallerySettings.NGThumbWidth), int.Parse(lightboxGallerySettings.NGThumbHeight),
                                                                      dsTemp.Tables[0].Rows[0].ItemArray[4].ToString() + "/", Convert.ToInt32(lightboxGallerySettings.JpegQuality), true, Convert.ToInt32(lightboxGallerySettings.WebpImageQuality));
                                 }
@@ -357,8 +357,8 @@ namespace LanraVex.Modules.LanraVexGallery
         {
             if (o != null && o != DBNull.Value)
             {
-                String _with3 = o.ToString();
-                if (DisplayWhat == _with3)
+                String value = o.ToString();
+                if (DisplayWhat == value)
                 {
                     if (isHTML5 && DisplayWhat == "embedded")
                     {

@@ -818,8 +818,8 @@ namespace LanraVex.Modules.LanraVexGallery
 
                     if (lightboxGallerySettings.FixedResponsiveLayoutTypeSelect != "fixed")
                     {
-                        int ione = 100 / Convert.ToInt32(lightboxGallerySettings.TGColumns);
-                        percentWidth = ione.ToString();
+                        int columnWidthPercent = 100 / Convert.ToInt32(lightboxGallerySettings.TGColumns);
+                        percentWidth = columnWidthPercent.ToString();
                         maxwidth = ((Convert.ToInt32(lightboxGallerySettings.TGColumns) * (Convert.ToInt32(lightboxGallerySettings.TGImageWidth) + 20)).ToString());
                         FixedResponsiveClass = "responsivelightboxclass";
                         FixedResponsiveNestedClass = "nestedresponsivelightboxclass";

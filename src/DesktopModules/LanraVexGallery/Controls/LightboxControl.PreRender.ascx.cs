@@ -148,12 +148,12 @@ namespace LanraVex.Modules.LanraVexGallery
         private void LoadNestedGalleries()
         {
             dsGalleriesToShow.Clear();
-            string[] GGalleries = lightboxGallerySettings.NGGalleriesToShow.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            string[] galleryIds = lightboxGallerySettings.NGGalleriesToShow.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             string concatenatedGalleries = "";
 
-            foreach (string GGalleryID in GGalleries)
+            foreach (string galleryId in galleryIds)
             {
-                concatenatedGalleries = concatenatedGalleries + GGalleryID + ",";
+                concatenatedGalleries = concatenatedGalleries + galleryId + ",";
             }
 
             concatenatedGalleries = concatenatedGalleries.TrimEnd(',');

@@ -134,10 +134,10 @@ namespace LanraVex.Modules.LanraVexGallery
         public string jQuery = edsJquery.jQVersion;
         public string PlayerWidthH5 = "480";
         public string PlayerHeightH5 = "360";
-        public int SomeCounter;
+        public int IdNameCounter;
         public int NGCategoryItems;
         public int NGColumns;
-        public bool procitano;
+        public bool idNameIssued;
         public bool CanUpload;
         public bool isHTML5;
 
@@ -269,8 +269,8 @@ namespace LanraVex.Modules.LanraVexGallery
             }
             int PictureID = Convert.ToInt32(oPictureID);
             queryStrings += "imageID=" + PictureID.ToString() + "&moduleid=" + base.ModuleId.ToString();
-            string EditLink = DotNetNuke.Common.Globals.NavigateURL("", "");
-            var mediaURL = EditLink + "?" + queryStrings;
+            string tabUrl = DotNetNuke.Common.Globals.NavigateURL("", "");
+            var mediaURL = tabUrl + "?" + queryStrings;
             return mediaURL;
         }
 
