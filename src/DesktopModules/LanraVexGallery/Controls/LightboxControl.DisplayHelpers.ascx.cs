@@ -211,7 +211,7 @@ namespace LanraVex.Modules.LanraVexGallery
         protected string GetDescription2(object Descp)
         {
             string returnString = "";
-            string description = Descp.ToString().Replace((string)"\\", (string)"&#92;");
+            string description = Descp.ToString().Replace("\\", "&#92;");
             if (lightboxGallerySettings.InfoButton == "show")
             {
                 returnString = description.Replace(System.Environment.NewLine, string.Empty);
@@ -231,7 +231,7 @@ namespace LanraVex.Modules.LanraVexGallery
 
             if (showLightboxDescription)
             {
-                string description = Descp.ToString().Replace((string)"\\", (string)"&#92;");
+                string description = Descp.ToString().Replace("\\", "&#92;");
                 return description;
             }
             else

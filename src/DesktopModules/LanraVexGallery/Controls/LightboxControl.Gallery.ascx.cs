@@ -463,14 +463,11 @@ namespace LanraVex.Modules.LanraVexGallery
                 lblBCGallery.Text = galleryInfo.Title;
 
 
-                string[] nestedParamsss = new string[2];
-                nestedParamsss[0] = "ngGalleryId=" + ViewState["NestedGalleryIDToOpen"];
-                nestedParamsss[1] = "ngModuleId=" + this.ModuleId.ToString();
+                string[] nestedParams = new string[2];
+                nestedParams[0] = "ngGalleryId=" + ViewState["NestedGalleryIDToOpen"];
+                nestedParams[1] = "ngModuleId=" + this.ModuleId.ToString();
 
-
-                string[] tmpNestedParamsss = nestedParamsss;
-
-                lblBCGallery.NavigateUrl = DotNetNuke.Common.Globals.NavigateURL("", tmpNestedParamsss);
+                lblBCGallery.NavigateUrl = DotNetNuke.Common.Globals.NavigateURL("", nestedParams);
                 switch (lightboxGallerySettings.LbNestedbackButtonPos)
                 {
                     case "3":

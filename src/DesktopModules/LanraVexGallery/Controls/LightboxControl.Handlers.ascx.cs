@@ -252,8 +252,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 //Test for User Upload Galleries here
                 //If User Upload Galleries are enabled and the user is not logged in make sure the
                 //Add Media link is hidden.
-                DataSet dsUploadRoles = new DataSet();
-                dsUploadRoles = DataAcess.GetUploadRoles(PortalId, ModuleId);
+                DataSet dsUploadRoles = DataAcess.GetUploadRoles(PortalId, ModuleId);
                 string UploadRoles = "";
                 foreach (DataRow drUploadRoles in dsUploadRoles.Tables[0].Rows)
                 {
@@ -290,8 +289,7 @@ namespace LanraVex.Modules.LanraVexGallery
                 {
                     if (lightboxGallerySettings.ApproveMedia == ("True"))
                     {
-                        DataSet dsApproveRoles = new DataSet();
-                        dsApproveRoles = DataAcess.GetApproveRoles(ModuleId);
+                        DataSet dsApproveRoles = DataAcess.GetApproveRoles(ModuleId);
 
                         string ApproveRoles = "";
                         foreach (DataRow drApproveRoles in dsApproveRoles.Tables[0].Rows)
@@ -356,7 +354,6 @@ namespace LanraVex.Modules.LanraVexGallery
             }
             else
             {
-                DataSet ds = new DataSet();
                 string[] galleryIds = lightboxGallerySettings.NGGalleriesToShow.Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                 string galleryList = " ";
                 foreach (string galleryId in galleryIds)
@@ -364,7 +361,7 @@ namespace LanraVex.Modules.LanraVexGallery
                     galleryList = galleryList + galleryId + "','";
                 }
                 galleryList = galleryList.Substring(0, Math.Max(0, galleryList.Length - 2));
-                ds = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, galleryList, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, this.localecode);
+                DataSet ds = DataAcess.SelectGalleryListWithPermissions(PortalId, ModuleId, galleryList, lightboxGallerySettings.NestedSorting, lightboxGallerySettings.NestedSortingAscType, UserId, this.localecode);
 
                 dlNestedCategory.RepeatColumns = NGColumns;
 
@@ -397,8 +394,6 @@ namespace LanraVex.Modules.LanraVexGallery
 
         protected void gvNestedPaging_PageIndexChanging(object sender, GridViewPageEventArgs e)
         {
-            DataSet dsGalleriesToShow = this.dsGalleriesToShow;
-
             objNestedPageSource.DataSource = dsGalleriesToShow.Tables[0].DefaultView;
             objNestedPageSource.PageSize = NGCategoryItems;
             objNestedPageSource.CurrentPageIndex = e.NewPageIndex;

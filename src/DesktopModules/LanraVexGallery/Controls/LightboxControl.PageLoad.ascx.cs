@@ -895,10 +895,10 @@ namespace LanraVex.Modules.LanraVexGallery
 
                                 if (currPagePos != -1 && gvTGPagination.Visible == true)
                                 {
-                                    decimal num = (((decimal)currPagePos) / ((decimal)NoOfItems));
+                                    decimal num = (decimal)currPagePos / NoOfItems;
                                     int currPageNo = Convert.ToInt32(decimal.Truncate(num));
 
-                                    if ((decimal)currPageNo == num)
+                                    if (currPageNo == num)
                                     {
                                         currPageNo--;
                                         gvTGPagination.PageIndex = currPageNo;
